@@ -1,0 +1,54 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class MenuButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+{
+	public Text theText;
+
+	private Color OGColor;
+
+	private Button yourButton;
+
+	/// <summary>
+	/// Keeps the text black for the 0.3 s after a click, even if the pointer leaves early.
+	/// </summary>
+	private bool clicked;
+
+	private void Start()
+	{
+		// Captured once at start. Every later restore returns to this colour.
+		OGColor = theText.GetComponent<Text>().color;
+		Button component = GetComponent<Button>();
+		component.onClick.AddListener(TaskOnClick);
+		clicked = false;
+	}
+
+	private void TaskOnClick()
+	{
+		clicked = true;
+		theText.color = Color.black;
+		StartCoroutine(Wait());
+	}
+
+	private IEnumerator Wait()
+	{
+		yield return new WaitForSeconds(0.3f);
+		theText.color = OGColor;
+		clicked = false;
+	}
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		theText.color = Color.black;
+	}
+
+	public void OnPointerExit(PointerEventData eventData)
+	{
+		if (!clicked)
+		{
+			theText.color = OGColor;
+		}
+	}
+}
