@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's built-in components (camera, colliders, rigidbody,
+// renderers, lights, particles, audio) and assets (materials, sprites, clips): they keep
+// the values that scripts set and read; nothing is drawn, simulated or heard.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public static Camera main { get { return GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); } }
+	}
+	public class Collider : Component { public bool enabled { get; set; } = true; }
+	public class BoxCollider : Collider { }
+	public class CapsuleCollider : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; }
+	public class MeshCollider : Collider { }
+	public class Collision { public GameObject gameObject; }
+	public static class Physics { public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { } }
+	public enum ForceMode { Force, Impulse }
+	public enum RigidbodyConstraints { None, FreezeAll = 126 }
+	public class Rigidbody : Component
+	{
+		bool sleeping;
+		public bool IsSleeping() { return sleeping; }
+		public void WakeUp() { sleeping = false; }
+	}
+
+	public class Renderer : Component { public Material material { get; set; } = new Material(); public bool enabled { get; set; } = true; public int sortingOrder { get; set; } }
+	public class SpriteRenderer : Renderer { public Color color { get; set; } = Color.white; public Sprite sprite { get; set; } }
+	public class Light : Behaviour { public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; }
+	public class ParticleSystem : Component { }
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public void SetColor(string name, Color value) { colors[name] = value; }
+		public Color GetColor(string name) { return colors.TryGetValue(name, out var c) ? c : Color.white; }
+	}
+	public class Sprite : Object { }
+	public class AudioClip : Object { }
+	public class AudioSource : Behaviour
+	{
+		/// <summary>Every clip played, in order: the stand-in records instead of sounding.</summary>
+		public readonly List<AudioClip> Played = new List<AudioClip>();
+		public AudioClip clip { get; set; }
+		public bool isPlaying { get; private set; }
+		public void Play() { Played.Add(clip); isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+	}
+}

@@ -1,0 +1,65 @@
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local user who signs in
+// at once; reported achievement progress and scores are kept in memory, and the
+// achievements screen is only marked open, for the host to print.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser
+	{
+		bool authenticated { get; }
+		void Authenticate(Action<bool> callback);
+	}
+	public interface IAchievement
+	{
+		string id { get; set; }
+		double percentCompleted { get; set; }
+	}
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter { }
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		class LocalUser : ILocalUser
+		{
+			public bool authenticated { get; private set; }
+			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
+		}
+		class Achievement : IAchievement
+		{
+			public string id { get; set; }
+			public double percentCompleted { get; set; }
+		}
+
+		/// <summary>Progress reported for each achievement id, and scores for each leaderboard.</summary>
+		public static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
+		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+		public static bool AchievementsUIOpen;
+
+		public static ILocalUser localUser { get; private set; } = new LocalUser();
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			bool ok = localUser.authenticated;
+			if (ok) Progress[achievementID] = progress;
+			callback?.Invoke(ok);
+		}
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			bool ok = localUser.authenticated;
+			if (ok && (!Scores.TryGetValue(board, out var best) || score > best)) Scores[board] = score;
+			callback?.Invoke(ok);
+		}
+		public static void LoadAchievements(Action<IAchievement[]> callback)
+		{
+			callback(Progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
+		}
+		public static void ShowAchievementsUI() { AchievementsUIOpen = true; }
+		public static void Reset() { localUser = new LocalUser(); Progress.Clear(); Scores.Clear(); AchievementsUIOpen = false; }
+	}
+}
