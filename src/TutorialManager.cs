@@ -53,7 +53,7 @@ public class TutorialManager : MonoBehaviour
         BottomImage = GameObject.Find("BottomImage").GetComponent<Image>();
     }
 
-    public void CallSetNextCell(string toptext, string bottomtext, Cell nextcell, bool attack)
+    public void CallSetNextCell(string toptext, string bottomtext, Cell nextcell, bool attack = false)
     {
         StartCoroutine(SetNextCell(toptext, bottomtext, nextcell, attack));
     }

@@ -17,16 +17,35 @@ namespace UnityEngine
 	public class Collision { public GameObject gameObject; }
 	public static class Physics { public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { } }
 	public enum ForceMode { Force, Impulse }
-	public enum RigidbodyConstraints { None, FreezeAll = 126 }
+	[System.Flags]
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeAll = 126 }
+	/// <summary>Keeps the forces it is given as velocity; no simulation moves the body.</summary>
 	public class Rigidbody : Component
 	{
 		bool sleeping;
+		public bool isKinematic { get; set; }
+		public Vector3 velocity { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
 		public bool IsSleeping() { return sleeping; }
 		public void WakeUp() { sleeping = false; }
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic && mode == ForceMode.Impulse) velocity += force; }
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
 	}
 
 	public class Renderer : Component { public Material material { get; set; } = new Material(); public bool enabled { get; set; } = true; public int sortingOrder { get; set; } }
-	public class SpriteRenderer : Renderer { public Color color { get; set; } = Color.white; public Sprite sprite { get; set; } }
+	public class SpriteRenderer : Renderer
+	{
+		public Color color { get; set; } = Color.white;
+		public Sprite sprite { get; set; }
+		/// <summary>A sprite one unit square, as the scale of its object stretches it.</summary>
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+	}
+	public struct Bounds
+	{
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; }
+	}
 	public class Light : Behaviour { public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; }
 	public class ParticleSystem : Component { }
 
@@ -38,7 +57,14 @@ namespace UnityEngine
 		public Color GetColor(string name) { return colors.TryGetValue(name, out var c) ? c : Color.white; }
 	}
 	public class Sprite : Object { }
-	public class AudioClip : Object { }
+	public class AudioClip : Object
+	{
+		public float length { get; private set; }
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+		}
+	}
 	public class AudioSource : Behaviour
 	{
 		/// <summary>Every clip played, in order: the stand-in records instead of sounding.</summary>

@@ -53,6 +53,7 @@ namespace UnityEngine
 		static readonly List<Touch> touchList = new List<Touch>();
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyDown(string name) { return Enum.TryParse(name, true, out KeyCode key) && down.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
@@ -74,6 +75,11 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return Engine.ActiveScene; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() { Engine.QuitRequested = true; }
+	}
+
+	public static class Resources
+	{
+		public static T Load<T>(string path) where T : Object { return Engine.Resources.TryGetValue(path, out var asset) ? asset as T : null; }
 	}
 
 	public static class Screen

@@ -28,6 +28,8 @@ namespace StandIn
 		public static string[] BuildList = new string[0];
 		/// <summary>Lays out a scene's objects by its name; the host sets it.</summary>
 		public static Action<string> SceneBuilder;
+		/// <summary>What Resources.Load finds, by path; the host fills it.</summary>
+		public static readonly Dictionary<string, UnityEngine.Object> Resources = new Dictionary<string, UnityEngine.Object>();
 		/// <summary>Objects made while true are prefabs: templates outside the scene.</summary>
 		public static bool MakingAssets;
 		public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;

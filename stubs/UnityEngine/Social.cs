@@ -20,7 +20,11 @@ namespace UnityEngine.SocialPlatforms
 	}
 }
 
-namespace UnityEngine.SocialPlatforms.GameCenter { }
+namespace UnityEngine.SocialPlatforms.GameCenter
+{
+	// Only imported by the game; the local user of Social stands in for Game Center.
+	internal static class GameCenterPlatform { }
+}
 
 namespace UnityEngine
 {

@@ -1,0 +1,25 @@
+// Stand-in for Google Play Games: configuring and activating the platform leaves
+// UnityEngine.Social with its local user, who signs in at once.
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames.BasicApi
+{
+	public class PlayGamesClientConfiguration
+	{
+		public class Builder
+		{
+			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
+		}
+	}
+}
+
+namespace GooglePlayGames
+{
+	public static class PlayGamesPlatform
+	{
+		public static PlayGamesClientConfiguration Configuration { get; private set; }
+		public static bool Activated { get; private set; }
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Configuration = configuration; }
+		public static void Activate() { Activated = true; }
+	}
+}
