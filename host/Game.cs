@@ -2,9 +2,10 @@
 // the game through it as a player does through the console.
 using System;
 using System.Globalization;
-using System.Text;
+using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -18,6 +19,7 @@ namespace Host
 		};
 
 		public bool Ended { get; private set; }
+		Cell hovered;
 
 		/// <summary>Starts the game at build index 0 and runs its first frame.</summary>
 		public void Start()
@@ -25,6 +27,7 @@ namespace Host
 			Engine.Reset();
 			Engine.BuildList = BuildList;
 			Engine.SceneBuilder = Scenes.Build;
+			Scenes.Resources();
 			Engine.LoadNow(BuildList[0]);
 			Engine.Frame();
 		}
@@ -63,10 +66,68 @@ namespace Host
 					case "quit":
 						Quit();
 						return "bye\n";
+					case "click": return Click(int.Parse(words[1]), int.Parse(words[2]));
+					case "press": return Press(line.Trim().Substring(6).Trim());
+					case "key":
+						UnityEngine.Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+						Wait(0);
+						return "";
+					case "swipe": return Swipe(words[1]);
+					case "focus":
+						Engine.SendAll("OnApplicationFocus", words[1] == "on");
+						Wait(0);
+						return "";
 				}
 			}
-			catch (FormatException) { }
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { }
 			return "unknown command: " + line + "\n";
+		}
+
+		/// <summary>The pointer leaves the cell it was over, enters this one and is released
+		/// over the board, as a mouse click on a cell does.</summary>
+		string Click(int x, int y)
+		{
+			var grid = CellGrid.Instance;
+			var cell = grid == null || grid.Cells == null ? null : grid.Cells.Find(c => c.OffsetCoord == new Vector2(x, y));
+			if (cell == null) return "no cell at " + x + " " + y + "\n";
+			if (hovered && hovered != cell) Engine.Send(hovered.gameObject, "OnMouseExit");
+			if (hovered != cell) Engine.Send(cell.gameObject, "OnMouseEnter");
+			hovered = cell;
+			UnityEngine.Input.PressMouse(0, false);
+			UnityEngine.Input.PressMouse(0, true);
+			Engine.Send(grid.gameObject, "OnMouseUp");
+			Wait(0);
+			return "";
+		}
+
+		/// <summary>A click on a UI button, found by its path under the scene's roots.</summary>
+		string Press(string path)
+		{
+			var go = Engine.Live().FirstOrDefault(g => g.transform.parent == null && (path + "/").StartsWith(g.name + "/")) is GameObject root
+				? (path == root.name ? root.transform : root.transform.Find(path.Substring(root.name.Length + 1)))
+				: null;
+			var button = go == null ? null : go.GetComponent<Button>();
+			if (button == null) return "no button " + path + "\n";
+			if (!button.isActiveAndEnabled || !button.interactable) return "button " + path + " cannot be pressed now\n";
+			button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+			Wait(0);
+			return "";
+		}
+
+		/// <summary>A finger put down in the middle of the screen and lifted a fifth of the
+		/// screen away in the given direction.</summary>
+		string Swipe(string direction)
+		{
+			var d = direction == "up" ? Vector2.up : direction == "down" ? Vector2.down : direction == "left" ? Vector2.left : direction == "right" ? Vector2.right : Vector2.zero;
+			if (d == Vector2.zero) return "unknown command: swipe " + direction + "\n";
+			var start = new Vector2(Screen.width / 2, Screen.height / 2);
+			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Began, position = start });
+			Wait(0);
+			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Moved, position = start + d * (Screen.height / 10) });
+			Wait(0);
+			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Ended, position = start + d * (Screen.height / 5) });
+			Wait(0);
+			return "";
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Starts the game through the host as a fresh run of the program would: an empty PlayerPrefs
-// store and the game's static fields as they are at start-up.
+// store and the game's static fields as they are at start-up; and lays out a board for a test.
 using System.Linq;
 using System.Reflection;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +15,8 @@ static class Play
 		PlayerPrefs.File = null;
 		PlayerPrefs.DeleteAll();
 		Social.Reset();
-		foreach (var type in typeof(Opening).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		Store.AnswersPaid = false;
+		foreach (var type in typeof(CellGridState).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
 		{
 			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
@@ -24,4 +26,58 @@ static class Play
 		game.Start();
 		return game;
 	}
+
+	/// <summary>A new campaign started from the start menu, the tutorial skipped, on its first level.</summary>
+	public static Host.Game Campaign()
+	{
+		var game = NewGame();
+		game.Execute("wait 2");
+		game.Execute("press Canvas/StartButton");
+		game.Execute("press Canvas/StartTutorialMain/Skip");
+		game.Execute("wait 4");
+		return game;
+	}
+
+	public static CellGrid Grid { get { return CellGrid.Instance; } }
+	public static Cell At(int x, int y) { return Grid.Cells.Find(c => c.OffsetCoord == new Vector2(x, y)); }
+
+	/// <summary>Clears the board of everything but the hero and the exit, then puts the hero and
+	/// the given enemies (by prefab name) on these cells.</summary>
+	public static void Board((int x, int y) hero, params (string name, int x, int y)[] enemies)
+	{
+		foreach (var unit in Grid.Units.Where(u => u is Enemy).ToList()) { Grid.Units.Remove(unit); Object.Destroy(unit.gameObject); }
+		foreach (var item in Grid.Items.ToList()) { Grid.Items.Remove(item); Object.Destroy(item.gameObject); }
+		foreach (var cell in Grid.Cells)
+		{
+			cell.IsTaken = cell.IsExit || cell.IsUpgrade;
+			cell.Obstacle = "None";
+			cell.Item = "None";
+			cell.IsExplosive = false;
+		}
+		if (Grid.Explosives != null) { Object.Destroy(Grid.Explosives.gameObject); Grid.Explosives = null; }
+		Put(Grid.Hero, hero.x, hero.y);
+		var prefabs = (System.Collections.Generic.List<GameObject>)typeof(LoadManager).GetField("_unitPrefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(LoadManager.Instance);
+		foreach (var (name, x, y) in enemies)
+		{
+			var go = Object.Instantiate(prefabs.Find(p => p.name == name));
+			go.name = name;
+			go.transform.SetParent(DataManager.Instance.UnitParent);
+			var enemy = go.GetComponent<Enemy>();
+			enemy.PlayerNumber = 1;
+			Put(enemy, x, y);
+			enemy.Initialize();
+			Grid.Units.Add(enemy);
+			enemy.UnitClicked += (s, e) => Grid.CellGridState.OnUnitClicked(enemy);
+		}
+		Grid.CellGridState = new CellGridStateUnitSelected(Grid, Grid.Hero, false);
+	}
+
+	static void Put(Unit unit, int x, int y)
+	{
+		unit.Cell = unit.CellPre = At(x, y);
+		unit.Cell.IsTaken = true;
+		unit.transform.position = unit.Cell.transform.position;
+	}
+
+	public static void NoErrors() { Assert.Empty(Engine.Errors); }
 }

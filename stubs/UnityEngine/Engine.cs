@@ -222,7 +222,7 @@ namespace StandIn
 				var top = c.stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch (Exception e) { Report(e); c.done = true; return; }
+				catch (Exception e) { Report(e); c.done = true; break; }
 				if (!more)
 				{
 					c.stack.Pop();
@@ -231,9 +231,13 @@ namespace StandIn
 				}
 				var y = top.Current;
 				if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { c.stack.Push(inner); continue; }
+				if (y is UnityEngine.Coroutine other && !other.done) other.waiters.Add(c);
 				c.waiting = Until(y);
 				return;
 			}
+			// As in Unity, a coroutine that waited for this one goes on in the same frame.
+			foreach (var waiter in c.waiters)
+				if (!waiter.done && waiter.owner && waiter.owner.gameObject.activeInHierarchy) Step(waiter);
 		}
 		static Func<bool> Until(object y)
 		{
@@ -332,7 +336,7 @@ namespace StandIn
 			for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(UnityEngine.Object) && t != null; t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly && !engineType) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly && !engineType) continue;
 					if (!engineType && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					f.SetValue(to, CloneValue(f.GetValue(from), map));
 				}
@@ -359,7 +363,7 @@ namespace StandIn
 					}
 			}
 			var type = v.GetType();
-			if (type.IsValueType || !type.IsSerializable || v is Delegate) return v;
+			if (type.IsValueType || (type.Attributes & TypeAttributes.Serializable) == 0 || v is Delegate) return v;
 			var clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			for (var t = type; t != null; t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -234,6 +234,8 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal Func<bool> waiting;
 		internal bool done;
+		/// <summary>Coroutines that yielded this one; they go on as soon as it ends.</summary>
+		internal readonly List<Coroutine> waiters = new List<Coroutine>();
 	}
 	public class CustomYieldInstruction : IEnumerator
 	{

@@ -1,0 +1,121 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CampaignTests
+{
+	[Fact]
+	public void ANewCampaignGeneratesALevelWhereTheHeroMovesFirst()
+	{
+		var game = Play.Campaign();
+		var screen = game.Execute("show");
+		Assert.Contains("scene Main0", screen);
+		Assert.Contains("level 1, hearts 3/3, jump 3/3,range 3/3,heal 3/3, turn hero", screen);
+		Assert.Single(Play.Grid.Cells, c => c.IsExit);
+		Assert.Single(Play.Grid.Cells, c => c.IsUpgrade);
+		Assert.Equal(48, Play.Grid.Cells.Count);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void MovingNextToAShieldedEnemyStunsItAndASecondHitKillsIt()
+	{
+		var game = Play.Campaign();
+		Play.Board((2, 2), ("YellowSoldier", 2, 4));
+		var enemy = (Enemy)Play.Grid.Units.Find(u => u is Enemy);
+		game.Execute("click 2 3");
+		game.Execute("wait 3");
+		Assert.Equal(1, enemy.HitPoints);
+		Assert.True(enemy.Stunned);
+		game.Execute("click 1 3");
+		game.Execute("wait 3");
+		game.Execute("click 1 4");
+		game.Execute("wait 3");
+		Assert.Equal(0, enemy.HitPoints);
+		Assert.DoesNotContain(enemy, Play.Grid.Units);
+		Assert.Equal("KilledEnemies", enemy.transform.parent.name);
+		Assert.Equal(1, DataManager.GetInt(DataManager.SaveData.killCount));
+		Play.NoErrors();
+	}
+}
+
+public class EnemyTurnTests
+{
+	// The hero steps into the line of fire; on their turn the enemies shoot by their pattern.
+	[Theory]
+	[InlineData("RedSoldier", 3, 6)]
+	[InlineData("BlueSoldier", 5, 5)]
+	public void AnEnemyInReachShootsTheHeroOnItsTurn(string enemy, int x, int y)
+	{
+		var game = Play.Campaign();
+		Play.Board((3, 2), (enemy, x, y));
+		game.Execute("click 3 3");
+		game.Execute("wait 4");
+		Assert.Equal(2, Play.Grid.Hero.HitPoints);
+		Assert.Contains("hearts 2/3", game.Execute("show"));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AnEnemyOutOfReachStepsTowardsTheHero()
+	{
+		var game = Play.Campaign();
+		Play.Board((0, 0), ("YellowSoldier", 4, 6));
+		game.Execute("click 1 0");
+		game.Execute("wait 4");
+		var enemy = Play.Grid.Units.Find(u => u is Enemy);
+		Assert.Equal(1, Vector2.Distance(enemy.Cell.OffsetCoord, new Vector2(4, 6)));
+		Assert.True(enemy.Cell.GetDistance(Play.At(1, 0)) < 9);
+		Assert.Equal(3, Play.Grid.Hero.HitPoints);
+		Assert.Contains("turn hero", game.Execute("show"));
+	}
+
+	[Fact]
+	public void ClickingAnEnemyShowsItsRange()
+	{
+		var game = Play.Campaign();
+		Play.Board((0, 0), ("RedSoldier", 3, 4));
+		game.Execute("click 3 4");
+		var screen = game.Execute("show");
+		Assert.Contains("  4  !  !  ! R2  !  !", screen);
+		Assert.Contains("  0  H  .  .  .  .  .", screen);
+	}
+}
+
+public class LevelEndTests
+{
+	[Fact]
+	public void ReachingTheExitLoadsTheNextLevelWithTheHerosStats()
+	{
+		var game = Play.Campaign();
+		var exit = Play.Grid.Cells.Find(c => c.IsExit);
+		var below = Play.At((int)exit.OffsetCoord.x, (int)exit.OffsetCoord.y - 1);
+		Play.Board(((int)below.OffsetCoord.x, (int)below.OffsetCoord.y));
+		Play.Grid.Hero.HitPoints = 2;
+		Play.Grid.Hero.jump.Amount = 1;
+		game.Execute("click " + exit.OffsetCoord.x + " " + exit.OffsetCoord.y);
+		game.Execute("wait 6");
+		var screen = game.Execute("show");
+		Assert.Contains("scene Main1", screen);
+		Assert.Contains("level 2, hearts 2/3, jump 1/3,range 3/3,heal 3/3, turn hero", screen);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DyingOffersARevivalAndGivingUpShowsTheGameOverMenu()
+	{
+		var game = Play.Campaign();
+		Play.Board((3, 2), ("RedSoldier", 3, 6));
+		Play.Grid.Hero.HitPoints = 1;
+		game.Execute("click 3 3");
+		game.Execute("wait 4");
+		var screen = game.Execute("show");
+		Assert.Contains("panel FreeRevives", screen);
+		game.Execute("press Canvas/FreeRevives/Close");
+		game.Execute("wait 3");
+		screen = game.Execute("show");
+		Assert.Contains("panel GameOverMenu", screen);
+		Assert.DoesNotContain("FreeRevives", screen);
+		Play.NoErrors();
+	}
+}
