@@ -175,6 +175,7 @@ namespace Host
 				p.Set("_inMenuPositions", new List<Vector2> { new Vector2(0, 150), new Vector2(0, 50), new Vector2(0, -50), new Vector2(0, -150) });
 				p.Set("_outMenuPosition", new Vector2(0, -500));
 				p.ScoreMenu = score;
+				p.SettingsMenu = SettingsMenu();
 				p.FlyInSpeed = 10f;
 				p.Title = Text("Canvas/PauseMenu/Title", "PAUSE");
 			});

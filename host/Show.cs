@@ -32,7 +32,8 @@ namespace Host
 			if (!panel.gameObject.activeInHierarchy || panel.name == "Lives" || panel.name.EndsWith("Button") && panel.parent.name == "Canvas" && CellGrid.Instance != null) return;
 			var image = panel.GetComponent<Image>();
 			var texts = panel.GetComponentsInChildren<Text>().Where(t => t.enabled && t.color.a > 0.05f && t.text.Length > 0).Select(t => "\"" + t.text + "\"").ToList();
-			var buttons = panel.GetComponentsInChildren<Button>().Where(b => b.transform != panel && b.interactable).Select(b => b.name).ToList();
+			var buttons = panel.GetComponentsInChildren<Button>().Where(b => b.transform != panel && b.interactable)
+				.Select(b => b.GetComponent<Toggle>() == null ? b.name : b.name + (b.GetComponent<Toggle>().IsOn ? ":on" : ":off")).ToList();
 			bool isButton = panel.GetComponent<Button>() != null;
 			if (!isButton && buttons.Count == 0 && texts.Count == 0 && (image == null || !image.enabled || image.color.a < 0.05f || panel.childCount > 0)) return;
 			s.Append((isButton ? "button " : "panel ") + panel.name);
