@@ -109,6 +109,9 @@ namespace Host
 			var button = go == null ? null : go.GetComponent<Button>();
 			if (button == null) return "no button " + path + "\n";
 			if (!button.isActiveAndEnabled || !button.interactable) return "button " + path + " cannot be pressed now\n";
+			// The pointer leaves the board for the button.
+			if (hovered) Engine.Send(hovered.gameObject, "OnMouseExit");
+			hovered = null;
 			button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
 			Wait(0);
 			return "";

@@ -103,20 +103,23 @@ namespace Host
 			return button;
 		}
 
-		/// <summary>The upgrade menu: per ability its standard and advanced upgrades and a restock.</summary>
+		/// <summary>The upgrade menu, out of sight: per ability its standard and advanced upgrades
+		/// and a restock.</summary>
 		static GameObject UpgradeMenu()
 		{
 			var menu = Make("Canvas/Upgrades");
 			foreach (var ability in Abilities)
 			{
-				var group = ability + "Buttons";
+				var group = "Choices/" + ability + "Buttons";
 				var kind = (global::Upgrades.Abilities)System.Enum.Parse(typeof(global::Upgrades.Abilities), ability);
-				Upgrade("Choices/" + group + "/Restock", "Restock " + ability.ToLower(), kind, global::Upgrades.Upgrade.Restock, 0, 99, false);
-				Upgrade("Choices/" + group + "/Standard/Capacity", "Capacity <level>: hold <upgrade>", kind, global::Upgrades.Upgrade.Capacity, 3, 3, false);
-				Upgrade("Choices/" + group + "/Standard/Pickup", "Pickup <level>: items give <upgrade>", kind, global::Upgrades.Upgrade.Pickup, 1, 2, false);
-				Upgrade("Choices/" + group + "/Standard/Ability", "Power <level>: reach <upgrade>", kind, global::Upgrades.Upgrade.Ability, 1, 2, false);
+				// Labels show the value after the upgrade: UpgradeValue + times used + 1.
+				Upgrade(group + "/Restock", "Refill " + ability, kind, global::Upgrades.Upgrade.Restock, 0, 0, false);
+				Upgrade(group + "/Standard/Capacity", ability + " holds <upgrade>", kind, global::Upgrades.Upgrade.Capacity, 3, 3, false);
+				Upgrade(group + "/Standard/Pickup", ability == "Heal" ? "<upgrade> hearts" : ability + " items give <upgrade>", kind, global::Upgrades.Upgrade.Pickup, ability == "Heal" ? 3 : 1, 2, false);
+				Upgrade(group + "/Standard/Ability", ability == "Heal" ? "Heal <upgrade> a time" : ability + " reaches <upgrade>", kind, global::Upgrades.Upgrade.Ability, ability == "Heal" ? 1 : ability == "Jump" ? 2 : 3, 2, false);
+				var perks = new[] { ": one more on each upgrade", ": refilled by a triple hit", ": an extra turn" };
 				for (int i = 1; i <= 3; i++)
-					Upgrade("Choices/" + group + "/Advanced/Perk" + i, ability + " perk " + i, kind, (global::Upgrades.Upgrade)System.Enum.Parse(typeof(global::Upgrades.Upgrade), "AdvancedUpgrade" + i), 0, 1, true);
+					Upgrade(group + "/Advanced/Perk" + i, ability + perks[i - 1], kind, (global::Upgrades.Upgrade)System.Enum.Parse(typeof(global::Upgrades.Upgrade), "AdvancedUpgrade" + i), 0, 1, true);
 			}
 			menu.Add<UpgradeController>(u =>
 			{
@@ -127,13 +130,14 @@ namespace Host
 				foreach (var list in new[] { "Buttons", "Restocks", "Complete", "Heal", "Range", "Jump", "AdvancedHeal", "AdvancedRange", "AdvancedJump" })
 					u.Set(list, new List<Button>());
 			});
-			menu.SetActive(false);
 			return menu;
 		}
 
 		static void Upgrade(string path, string label, global::Upgrades.Abilities ability, global::Upgrades.Upgrade method, int value, int max, bool advanced)
 		{
-			var button = Button("Canvas/Upgrades/" + path, label, null, false);
+			// Every upgrade waits out of sight until the menu flies it in.
+			var button = Button("Canvas/Upgrades/" + path, label, null);
+			button.transform.localPosition = new Vector3(0, -500);
 			var upgrade = button.gameObject.Add<global::Upgrades>(u => { u.Ability = ability; u.Method = method; u.UpgradeValue = value; u.Max = max; u.advancedUpgrade = advanced; });
 			button.onClick.AddListener(() => { upgrade.UseUpgrade(); UpgradeController.Instance.Close(); });
 		}

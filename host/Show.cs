@@ -29,11 +29,17 @@ namespace Host
 		// An open panel or a button on the canvas, with the texts it shows.
 		static void Panel(StringBuilder s, Transform panel)
 		{
+			var upgrades = panel.GetComponent<UpgradeController>();
+			if (upgrades != null)
+			{
+				if (upgrades.Active) s.AppendLine("panel Upgrades [" + string.Join(", ", upgrades.Buttons.Where(b => b).Select(b => Path(b.transform) + " \"" + b.GetComponentInChildren<Text>().text + "\"")) + "]");
+				return;
+			}
 			if (!panel.gameObject.activeInHierarchy || panel.name == "Lives" || panel.name.EndsWith("Button") && panel.parent.name == "Canvas" && CellGrid.Instance != null) return;
 			var image = panel.GetComponent<Image>();
-			var texts = panel.GetComponentsInChildren<Text>().Where(t => t.enabled && t.color.a > 0.05f && t.text.Length > 0).Select(t => "\"" + t.text + "\"").ToList();
+			var texts = panel.GetComponentsInChildren<Text>().Where(t => t.enabled && t.color.a > 0.05f && t.text.Length > 0).Select(t => "\"" + t.text.Trim().Replace("\n", " / ") + "\"").ToList();
 			var buttons = panel.GetComponentsInChildren<Button>().Where(b => b.transform != panel && b.interactable)
-				.Select(b => b.GetComponent<Toggle>() == null ? b.name : b.name + (b.GetComponent<Toggle>().IsOn ? ":on" : ":off")).ToList();
+				.Select(b => Path(b.transform).Substring(Path(panel).Length + 1) + (b.GetComponent<Toggle>() == null ? "" : b.GetComponent<Toggle>().IsOn ? ":on" : ":off")).ToList();
 			bool isButton = panel.GetComponent<Button>() != null;
 			if (!isButton && buttons.Count == 0 && texts.Count == 0 && (image == null || !image.enabled || image.color.a < 0.05f || panel.childCount > 0)) return;
 			s.Append((isButton ? "button " : "panel ") + panel.name);
@@ -42,6 +48,8 @@ namespace Host
 			if (buttons.Count > 0) s.Append(" [" + string.Join(", ", buttons) + "]");
 			s.AppendLine();
 		}
+
+		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
 		/// <summary>The board, top row first: the hero H, enemies by colour and hit points
 		/// (Y2, B1, ...), items m s b, obstacles ##, the exit EX, the upgrade tile UP, the

@@ -78,7 +78,7 @@ public class EnemyTurnTests
 		game.Execute("click 3 4");
 		var screen = game.Execute("show");
 		Assert.Contains("  4  !  !  ! R2  !  !", screen);
-		Assert.Contains("  0  H  .  .  .  .  .", screen);
+		Assert.Contains("  0  H  .  .  .  . UP", screen);
 	}
 }
 
@@ -88,12 +88,10 @@ public class LevelEndTests
 	public void ReachingTheExitLoadsTheNextLevelWithTheHerosStats()
 	{
 		var game = Play.Campaign();
-		var exit = Play.Grid.Cells.Find(c => c.IsExit);
-		var below = Play.At((int)exit.OffsetCoord.x, (int)exit.OffsetCoord.y - 1);
-		Play.Board(((int)below.OffsetCoord.x, (int)below.OffsetCoord.y));
+		Play.Board((5, 6));
 		Play.Grid.Hero.HitPoints = 2;
 		Play.Grid.Hero.jump.Amount = 1;
-		game.Execute("click " + exit.OffsetCoord.x + " " + exit.OffsetCoord.y);
+		game.Execute("click 5 7");
 		game.Execute("wait 6");
 		var screen = game.Execute("show");
 		Assert.Contains("scene Main1", screen);

@@ -41,10 +41,14 @@ static class Play
 	public static CellGrid Grid { get { return CellGrid.Instance; } }
 	public static Cell At(int x, int y) { return Grid.Cells.Find(c => c.OffsetCoord == new Vector2(x, y)); }
 
-	/// <summary>Clears the board of everything but the hero and the exit, then puts the hero and
-	/// the given enemies (by prefab name) on these cells.</summary>
+	/// <summary>Clears the board of everything but the hero, the exit, now at 5,7, and the
+	/// upgrade tile, now at 5,0; then puts the hero and the given enemies (by prefab name) on
+	/// these cells.</summary>
 	public static void Board((int x, int y) hero, params (string name, int x, int y)[] enemies)
 	{
+		Tile(c => c.IsExit, "Exit", At(5, 7), c => c.IsExit = true);
+		Tile(c => c.IsUpgrade, "UpgradeTile", At(5, 0), c => c.IsUpgrade = true);
+		UpgradeController.Instance.cell = At(5, 0);
 		foreach (var unit in Grid.Units.Where(u => u is Enemy).ToList()) { Grid.Units.Remove(unit); Object.Destroy(unit.gameObject); }
 		foreach (var item in Grid.Items.ToList()) { Grid.Items.Remove(item); Object.Destroy(item.gameObject); }
 		foreach (var cell in Grid.Cells)
@@ -70,6 +74,39 @@ static class Play
 			enemy.UnitClicked += (s, e) => Grid.CellGridState.OnUnitClicked(enemy);
 		}
 		Grid.CellGridState = new CellGridStateUnitSelected(Grid, Grid.Hero, false);
+	}
+
+	/// <summary>An item (Medkit, Shoes or Bullet) on a cell, as the generator places one.</summary>
+	public static Item Item(string name, int x, int y)
+	{
+		var prefabs = (System.Collections.Generic.List<GameObject>)typeof(LoadManager).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(LoadManager.Instance);
+		var go = Object.Instantiate(prefabs.Find(p => p.name == name), LoadManager.Instance.ItemParent);
+		go.name = name;
+		go.transform.position = At(x, y).transform.position;
+		var item = go.GetComponent<Item>();
+		item.Cell = At(x, y);
+		item.Cell.Item = name;
+		Grid.Items.Add(item);
+		DataManager.Instance.InitializeItems(Grid.Hero);
+		return item;
+	}
+
+	/// <summary>The explosive barrel on a cell, as the generator places it.</summary>
+	public static ExplosiveBarrel Barrel(int x, int y)
+	{
+		var barrel = Object.Instantiate(LoadManager.Instance.BarrelPrefab).GetComponent<ExplosiveBarrel>();
+		barrel.transform.position = At(x, y).transform.position;
+		barrel.Cell = At(x, y);
+		barrel.Cell.IsExplosive = barrel.Cell.IsTaken = true;
+		return Grid.Explosives = barrel;
+	}
+
+	static void Tile(System.Predicate<Cell> which, string name, Cell to, System.Action<Cell> mark)
+	{
+		var from = Grid.Cells.Find(which);
+		from.IsExit = from.IsUpgrade = false;
+		from.transform.Find(name).SetParent(to.transform, false);
+		mark(to);
 	}
 
 	static void Put(Unit unit, int x, int y)
