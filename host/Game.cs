@@ -43,8 +43,10 @@ namespace Host
 			}
 		}
 
+		/// <summary>The player leaves: the game loses focus, then quits.</summary>
 		void Quit()
 		{
+			Engine.SendAll("OnApplicationFocus", false);
 			Engine.SendAll("OnApplicationQuit");
 			PlayerPrefs.Save();
 			Ended = true;
@@ -73,6 +75,7 @@ namespace Host
 						Wait(0);
 						return "";
 					case "swipe": return Swipe(words[1]);
+					case "slide": return Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
 					case "focus":
 						Engine.SendAll("OnApplicationFocus", words[1] == "on");
 						Wait(0);
@@ -100,19 +103,34 @@ namespace Host
 			return "";
 		}
 
+		/// <summary>The object at a path from one of the scene's roots, hidden ones too.</summary>
+		static Transform Find(string path)
+		{
+			var root = Engine.Live().FirstOrDefault(g => g.transform.parent == null && (path + "/").StartsWith(g.name + "/"));
+			if (root == null) return null;
+			return path == root.name ? root.transform : root.transform.Find(path.Substring(root.name.Length + 1));
+		}
+
 		/// <summary>A click on a UI button, found by its path under the scene's roots.</summary>
 		string Press(string path)
 		{
-			var go = Engine.Live().FirstOrDefault(g => g.transform.parent == null && (path + "/").StartsWith(g.name + "/")) is GameObject root
-				? (path == root.name ? root.transform : root.transform.Find(path.Substring(root.name.Length + 1)))
-				: null;
-			var button = go == null ? null : go.GetComponent<Button>();
+			var button = Find(path)?.GetComponent<Button>();
 			if (button == null) return "no button " + path + "\n";
 			if (!button.isActiveAndEnabled || !button.interactable) return "button " + path + " cannot be pressed now\n";
 			// The pointer leaves the board for the button.
 			if (hovered) Engine.Send(hovered.gameObject, "OnMouseExit");
 			hovered = null;
 			button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
+			Wait(0);
+			return "";
+		}
+
+		/// <summary>Drags a UI slider to a value.</summary>
+		string Slide(string path, float value)
+		{
+			var slider = Find(path)?.GetComponent<Slider>();
+			if (slider == null || !slider.isActiveAndEnabled || !slider.interactable) return "no slider " + path + " to drag now\n";
+			slider.value = value;
 			Wait(0);
 			return "";
 		}

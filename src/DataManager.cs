@@ -145,6 +145,9 @@ public class DataManager : MonoBehaviour
     // Use this for initialization
     private void Awake()
     {
+        // Saved numbers are joined with ',' and parsed back, so they are written and read the
+        // same way whatever the device's culture.
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         // Frame rate is 30 only when the frame setting reads "True"; empty or "False" gives 60.
         Application.targetFrameRate = string.IsNullOrEmpty(GetString(Settings.frame)) || !bool.Parse(GetString(Settings.frame)) ? 60 : 30;
 

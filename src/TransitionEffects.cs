@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Screen transitions shared by the menus and the grid: the "Darkener" image of the "Canvas" fades
 /// to a target alpha, and menu parts fly into place. Each routine raises its Busy flags while it
-/// runs. Speeds work as in the menu fades: each frame lerps by speed times the time gone by.
+/// runs; a menu that lightens the screen hands the board back to play. Speeds work as in the menu fades: each frame lerps by speed times the time gone by.
 /// </summary>
 public class TransitionEffects : MonoBehaviour
 {
@@ -70,6 +70,10 @@ public class TransitionEffects : MonoBehaviour
 		}
 		darkener.color = target;
 		darkener.gameObject.SetActive(alpha > 0f);
+		// Lightened fully over a board left in the menu state, play goes back to the state the
+		// menu was opened from.
+		if (alpha <= 0f && CellGrid.Instance != null && CellGrid.Instance.CellGridState is CellGridStateMenu && CellGrid.Instance.LastState != null)
+			CellGrid.Instance.CellGridState = CellGrid.Instance.LastState;
 		BusyLightening = false;
 		BusyLighteningPart = false;
 	}

@@ -10,10 +10,11 @@ using Xunit;
 
 static class Play
 {
-	public static Host.Game NewGame()
+	/// <summary>A run of the program; with a PlayerPrefs file, a run that keeps what the last one saved.</summary>
+	public static Host.Game NewGame(string prefs = null)
 	{
-		PlayerPrefs.File = null;
-		PlayerPrefs.DeleteAll();
+		PlayerPrefs.File = prefs;
+		if (prefs == null) PlayerPrefs.DeleteAll();
 		Social.Reset();
 		Store.AnswersPaid = false;
 		foreach (var type in typeof(CellGridState).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
@@ -28,9 +29,9 @@ static class Play
 	}
 
 	/// <summary>A new campaign started from the start menu, the tutorial skipped, on its first level.</summary>
-	public static Host.Game Campaign()
+	public static Host.Game Campaign(string prefs = null)
 	{
-		var game = NewGame();
+		var game = NewGame(prefs);
 		game.Execute("wait 2");
 		game.Execute("press Canvas/StartButton");
 		game.Execute("press Canvas/StartTutorialMain/Skip");
