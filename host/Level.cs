@@ -10,6 +10,8 @@ namespace Host
 	public static partial class Scenes
 	{
 		static readonly string[] Abilities = { "Heal", "Range", "Jump" };
+		/// <summary>The heroes in the order of SelectedCharacter, by their LoadManager fields.</summary>
+		static readonly string[] Characters = { "Gunslinger", "GoldenGunslinger", "Detective", "Hustler", "Mobster", "Explorer" };
 
 		static void Level(string name)
 		{
@@ -40,13 +42,13 @@ namespace Host
 			load.Set("_unitPrefabs", prefabs.Values.Where(p => p.GetComponent<Enemy>()).ToList());
 			load.Set("_shieldPrefab", prefabs["Shield"]);
 			load.BarrelPrefab = prefabs["Barrel"];
-			load.Gunslinger = load.GoldenGunslinger = load.Detective = load.Hustler = load.Mobster = load.Explorer = prefabs["Lumberman"];
+			foreach (var character in Characters) load.Set(character, prefabs[character]);
 			load.ItemParent = items;
 
 			Make("PCGCellGenerator").Add<PCGCellGenerator>(g =>
 			{
 				g.CellPrefab = prefabs["MySquare"];
-				g.Heroes = Enumerable.Repeat(prefabs["Lumberman"], 6).ToList();
+				g.Heroes = Characters.Select(c => prefabs[c]).ToList();
 				g.Enemies = prefabs.Values.Where(p => p.GetComponent<Enemy>()).ToList();
 				g.EnemyAmount = 4;
 				g.Items = prefabs.Values.Where(p => p.GetComponent<Item>()).ToList();
@@ -127,8 +129,6 @@ namespace Host
 				u.yValues = new List<float> { 150, 100, 50, 0, -50, -100 };
 				u.yDistance = 50;
 				u.ForceUpgradeLevels = new[] { 5, 10, 15 };
-				foreach (var list in new[] { "Buttons", "Restocks", "Complete", "Heal", "Range", "Jump", "AdvancedHeal", "AdvancedRange", "AdvancedJump" })
-					u.Set(list, new List<Button>());
 			});
 			return menu;
 		}
@@ -248,14 +248,17 @@ namespace Host
 				go.Child("Highlighter").Add<SpriteRenderer>();
 				go.Child("Highlighter (1)").Add<SpriteRenderer>();
 			});
-			p["Lumberman"] = Prefab("Lumberman", go =>
-			{
-				var model = UnitBody(go, "Move", "Jump", "Range", "Heal");
-				model.Add<MeshCollider>();
-				go.Child("Collider").Add<BoxCollider>();
-				go.Add<MyHero>(h => { h.HitPoints = 3; h.TotalHitPoints = 3; h.AttackRange = 2; h.AttackFactor = 1; h.Model = model; h.ButtonScaler = new Vector2(0.2f, 0.2f); });
-				go.Add<HeroAnimator>(a => { Animate(a, go, effect, bullet); a.ModelRigid = model.Add<Rigidbody>(); a.shadow = go.transform.Find("Shadow").gameObject; });
-			});
+			// The six heroes, all named "Lumberman"; each looks like its character.
+			foreach (var character in Characters)
+				p[character] = Prefab("Lumberman", go =>
+				{
+					var model = UnitBody(go, "Move", "Jump", "Range", "Heal");
+					go.GetComponent<SpriteRenderer>().sprite = Sprite(character);
+					model.Add<MeshCollider>();
+					go.Child("Collider").Add<BoxCollider>();
+					go.Add<MyHero>(h => { h.HitPoints = 3; h.TotalHitPoints = 3; h.AttackRange = 2; h.AttackFactor = 1; h.Model = model; h.ButtonScaler = new Vector2(0.2f, 0.2f); });
+					go.Add<HeroAnimator>(a => { Animate(a, go, effect, bullet); a.ModelRigid = model.Add<Rigidbody>(); a.shadow = go.transform.Find("Shadow").gameObject; });
+				});
 			var enemies = new[] { ("YellowSoldier", Enemy.Types.Yellow, 1), ("BlueSoldier", Enemy.Types.Blue, 2), ("OrangeSoldier", Enemy.Types.Orange, 2), ("RedSoldier", Enemy.Types.Red, 3) };
 			foreach (var (name, type, range) in enemies)
 				p[name] = Prefab(name, go =>

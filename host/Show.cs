@@ -23,6 +23,14 @@ namespace Host
 			foreach (var canvas in Engine.Live().Where(g => g.name == "Canvas" && g.activeInHierarchy).ToList())
 				foreach (Transform panel in canvas.transform)
 					Panel(s, panel);
+			var notice = GameObject.Find("BottomText");
+			if (notice != null && notice.GetComponent<Text>().color.a > 0.05f) s.AppendLine("notice \"" + notice.GetComponent<Text>().text + "\"");
+			if (Social.AchievementsUIOpen)
+			{
+				// The sign-in service's own achievements screen, seen and closed.
+				s.AppendLine("achievements screen: " + string.Join(", ", Social.Progress.Select(p => p.Key + " " + p.Value.ToString("0", CultureInfo.InvariantCulture) + "%")));
+				Social.AchievementsUIOpen = false;
+			}
 			return s.ToString();
 		}
 
@@ -37,7 +45,7 @@ namespace Host
 			}
 			if (!panel.gameObject.activeInHierarchy || panel.name == "Lives" || panel.name.EndsWith("Button") && panel.parent.name == "Canvas" && CellGrid.Instance != null) return;
 			var image = panel.GetComponent<Image>();
-			var texts = panel.GetComponentsInChildren<Text>().Where(t => t.enabled && t.color.a > 0.05f && t.text.Length > 0).Select(t => "\"" + t.text.Trim().Replace("\n", " / ") + "\"").ToList();
+			var texts = panel.GetComponentsInChildren<Text>().Where(t => t.enabled && t.color.a > 0.05f && t.text.Length > 0).Select(t => Tick(t) + "\"" + t.text.Trim().Replace("\n", " / ") + "\"").ToList();
 			var buttons = panel.GetComponentsInChildren<Button>().Where(b => b.transform != panel && b.interactable)
 				.Select(b => Path(b.transform).Substring(Path(panel).Length + 1) + (b.GetComponent<Toggle>() == null ? "" : b.GetComponent<Toggle>().IsOn ? ":on" : ":off")).ToList();
 			bool isButton = panel.GetComponent<Button>() != null;
@@ -47,6 +55,14 @@ namespace Host
 			if (texts.Count > 0) s.Append(" " + string.Join(" ", texts));
 			if (buttons.Count > 0) s.Append(" [" + string.Join(", ", buttons) + "]");
 			s.AppendLine();
+		}
+
+		// An entry with a tick beside its text, as in the achievements list: [x] or [ ].
+		static string Tick(Text text)
+		{
+			var tick = text.transform.parent == null ? null : text.transform.parent.Find("Image");
+			var toggle = tick == null ? null : tick.GetComponent<Toggle>();
+			return toggle == null ? "" : toggle.IsOn ? "[x]" : "[ ]";
 		}
 
 		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
@@ -75,7 +91,8 @@ namespace Host
 			s.AppendLine("level " + DataManager.GetInt(DataManager.SaveData.level)
 				+ ", hearts " + hearts.Count(h => h.GetComponent<Image>().sprite != null && h.GetComponent<Image>().sprite.name == "HeartFull") + "/" + hearts.Length
 				+ ", " + string.Join(",", abilities)
-				+ ", turn " + (grid.CurrentPlayerNumber == 0 ? "hero" : "enemies"));
+				+ ", turn " + (grid.CurrentPlayerNumber == 0 ? "hero" : "enemies")
+				+ ", hero " + grid.Hero.GetComponent<SpriteRenderer>().sprite.name);
 		}
 
 		/// <summary>An empty cell's marking: o where the hero can go, x in an enemy's or the

@@ -749,16 +749,27 @@ public class AchievementManager : MonoBehaviour
 		}
     }
 
+	/// <summary>
+	/// Stores the jump and range kill counters that Start loads.
+	/// </summary>
 	public void SaveTrackers()
 	{
+		DataManager.SetValue(Trackers.jumpyellow, JumpYellow);
+		DataManager.SetValue(Trackers.jumpblue, JumpBlue);
+		DataManager.SetValue(Trackers.jumporange, JumpOrange);
+		DataManager.SetValue(Trackers.jumpred, JumpRed);
+		DataManager.SetValue(Trackers.rangeyellow, RangeYellow);
+		DataManager.SetValue(Trackers.rangeblue, RangeBlue);
+		DataManager.SetValue(Trackers.rangeorange, RangeOrange);
+		DataManager.SetValue(Trackers.rangered, RangeRed);
 	}
 
 	/// <summary>
-	/// This method has an empty body, so the percentage progress computed by the callers is not
-	/// sent anywhere.
+	/// Reports the progress that the callers computed, in percent, to the social platform.
 	/// </summary>
 	public void ReportAchievementGameCenter(DataManager.Achievements achievement, double progress)
 	{
+		Social.ReportProgress(achievement.ToString(), progress, ReportAchievement);
 	}
 
     public void ReportAchievement(bool result)

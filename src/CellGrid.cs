@@ -531,6 +531,7 @@ public class CellGrid : MonoBehaviour
 		DataManager.Delete(DataManager.EnemyData.position);
 		DataManager.SetValue(DataManager.SaveData.load, "False");
 		DataManager.AddValue(DataManager.SaveData.level, 1);
+		AchievementManager.Instance.OnLevelEndAchievement();
 		DataManager.SetValue(DataManager.SaveData.currentPlayer, 0);
 
 

@@ -55,7 +55,9 @@ public class ExplosiveBarrel : MonoBehaviour
         StartCoroutine(ExplosionAnimation(1.5f, new Vector2(0.75f, 0.75f), 1f, 1f));
         // Units with 1 hit point on player 1 are the ones this blast will kill, so they are
         // counted before damage lands.
-        AchievementManager.Instance.ExplosiveBarrelKills(unitsInRange.FindAll(u => u.HitPoints.Equals(1) && u.PlayerNumber.Equals(1)).ToList().ConvertAll(u => (Enemy)u));
+        var barrelKills = unitsInRange.FindAll(u => u.HitPoints.Equals(1) && u.PlayerNumber.Equals(1)).ToList().ConvertAll(u => (Enemy)u);
+        DataManager.SetValue(AchievementManager.Trackers.barrelKills, DataManager.GetInt(AchievementManager.Trackers.barrelKills) + barrelKills.Count);
+        AchievementManager.Instance.ExplosiveBarrelKills(barrelKills);
 
         yield return new WaitForSeconds(.1f);
         foreach (var unit in unitsInRange)

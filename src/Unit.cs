@@ -294,12 +294,15 @@ public abstract class Unit : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Frees the cell; a killed enemy counts as a kill and goes onto the stack of killed enemies.
+	/// Frees the cell; a killed enemy counts as a kill, towards the survivor kill achievements too,
+	/// and goes onto the stack of killed enemies.
 	/// </summary>
 	protected virtual void OnDestroyed()
 	{
 		Cell.IsTaken = false;
 		DataManager.AddValue(DataManager.SaveData.killCount, 1);
+		if (CellGrid.Instance.GameMode.Equals(CellGrid.GameModes.Quick))
+			AchievementManager.Instance.KillEnemies();
 		GameObject.Find("KilledEnemies").GetComponent<KillStacks>().CallMoveStack(transform, 20);
 	}
 	#endregion

@@ -330,6 +330,21 @@ namespace StandIn
 			}
 			return copy;
 		}
+		/// <summary>As Unity's serializer does, a script's inspector strings, lists and arrays
+		/// start empty, never null.</summary>
+		internal static void InitSerialized(Component c)
+		{
+			if (c.GetType().Assembly == typeof(Engine).Assembly) return;
+			for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.GetValue(c) != null || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
+		}
+
 		static void CopyFields(object from, object to, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
 		{
 			bool engineType = from.GetType().Assembly == typeof(Engine).Assembly;

@@ -116,6 +116,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(c);
 			Attach(c);
 			Engine.Added(c);
 			return c;

@@ -43,6 +43,8 @@ namespace UnityEngine
 
 		/// <summary>Progress reported for each achievement id, and scores for each leaderboard.</summary>
 		public static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
+		/// <summary>Every report of progress, in order.</summary>
+		public static readonly List<string> Reports = new List<string>();
 		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 		public static bool AchievementsUIOpen;
 
@@ -50,7 +52,7 @@ namespace UnityEngine
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
 			bool ok = localUser.authenticated;
-			if (ok) Progress[achievementID] = progress;
+			if (ok) { Progress[achievementID] = progress; Reports.Add(achievementID); }
 			callback?.Invoke(ok);
 		}
 		public static void ReportScore(long score, string board, Action<bool> callback)
@@ -64,6 +66,6 @@ namespace UnityEngine
 			callback(Progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
 		}
 		public static void ShowAchievementsUI() { AchievementsUIOpen = true; }
-		public static void Reset() { localUser = new LocalUser(); Progress.Clear(); Scores.Clear(); AchievementsUIOpen = false; }
+		public static void Reset() { localUser = new LocalUser(); Progress.Clear(); Reports.Clear(); Scores.Clear(); AchievementsUIOpen = false; }
 	}
 }
