@@ -1,5 +1,6 @@
 // The level scenes "Main0".."Main5" and "Quick0".."Quick5": the grid, its generator and prefabs,
 // the players, the board's HUD and menus, the kill stacks and the camera.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -209,11 +210,15 @@ namespace Host
 			Make("Canvas/Continue", false).Add<Continue>();
 			Button("Canvas/Continue/Revive", "REVIVE", () => canvas.transform.Find("Continue").GetComponent<Continue>().UseRevive());
 			Button("Canvas/Continue/Close", "GIVE UP", () => CellGrid.Instance.closeMenu());
+			// The shop: revives and restocks, and the full game while it is not bought.
+			Make("Canvas/ReviveOverlay", false);
+			Make("Canvas/ReviveOverlayFG", false);
+			Shop("Canvas/ReviveOverlayFG/FullGame", "01", "FULL GAME", p => p.BuyNonConsumable);
+			foreach (var (id, grant) in new (string, Func<CompleteProject.Purchaser, UnityEngine.Events.UnityAction>)[] { ("revive5", p => p.BuyRevive5), ("revive12", p => p.BuyRevive12), ("revive30", p => p.BuyRevive30), ("revive40", p => p.BuyRevive40) })
+				Shop("Canvas/ReviveOverlay/" + id, id, id.ToUpper(), grant);
+			Shop("Canvas/ReviveOverlayFG/revive5", "revive5", "REVIVE5", p => p.BuyRevive5);
 			foreach (var overlay in new[] { "ReviveOverlay", "ReviveOverlayFG" })
-			{
-				Make("Canvas/" + overlay, false);
 				Button("Canvas/" + overlay + "/Close", "GIVE UP", () => CellGrid.Instance.closeMenu());
-			}
 			var free = Make("Canvas/FreeRevives", false).Add<FreeRevives>();
 			Button("Canvas/FreeRevives/Claim", "FREE REVIVES", free.FreeStuff);
 			Button("Canvas/FreeRevives/Close", "GIVE UP", () => CellGrid.Instance.closeMenu());
@@ -224,10 +229,15 @@ namespace Host
 				o.Overlay2 = Make("Canvas/ItemOverlay2", false);
 				o.FreeOverlay = Make("Canvas/FreeRestocks", false);
 			});
+			Shop("Canvas/ItemOverlay/FullGame", "01", "FULL GAME", p => p.BuyNonConsumable);
+			Shop("Canvas/ItemOverlay/restock10", "restock10", "RESTOCK10", p => p.BuyRestock10);
+			foreach (var (id, grant) in new (string, Func<CompleteProject.Purchaser, UnityEngine.Events.UnityAction>)[] { ("restock10", p => p.BuyRestock10), ("restock25", p => p.BuyRestock25), ("restock60", p => p.BuyRestock60), ("restock80", p => p.BuyRestock80) })
+				Shop("Canvas/ItemOverlay2/" + id, id, id.ToUpper(), grant);
 			var freeRestocks = Make("Canvas/FreeRestocks").Add<FreeRestocks>();
 			Button("Canvas/FreeRestocks/Claim", "FREE RESTOCKS", freeRestocks.FreeStuff);
 			foreach (var overlay in new[] { "ItemOverlay", "ItemOverlay2", "FreeRestocks" })
 				Button("Canvas/" + overlay + "/Close", "CLOSE", itemOverlay.CallLighten);
+			Make("PurchaseChecker").Add<PurchaseChecker>(p => { p.Overlay1 = Make("Canvas/ItemOverlay"); p.Overlay2 = Make("Canvas/ReviveOverlayFG"); });
 			Make("Canvas/Restocks").Add<Restocks>(r => r.restocksLeft = Text("Canvas/Restocks/Text"));
 			Make("Canvas/Revives").Add<Revives>(r => r.revivesLeft = Text("Canvas/Revives/Text"));
 			Make("Canvas/Continue/RevivesRemaining").Add<RevivesRemaining>(r => r.revivesLeft = Text("Canvas/Continue/RevivesRemaining/Text"));

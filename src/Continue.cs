@@ -48,6 +48,11 @@ public class Continue : MonoBehaviour
             // from the point of defeat.
             CellGrid.endingTurn = true;
             CellGrid.Instance.Hero.HitPoints = CellGrid.Instance.Hero.TotalHitPoints;
+            // A dead hero leaves the grid's units at the next turn change; revived, it stands on
+            // its cell again and takes its turns.
+            if (!CellGrid.Instance.Units.Contains(CellGrid.Instance.Hero))
+                CellGrid.Instance.Units.Add(CellGrid.Instance.Hero);
+            CellGrid.Instance.Hero.Cell.IsTaken = true;
             CellGrid.Instance.Lives.UpdateHealth();
             StartCoroutine(CellGrid.Instance.Hero.Animator.RandomJump());
             HeroAnimator.Revive = true;

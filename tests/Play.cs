@@ -10,6 +10,13 @@ using Xunit;
 
 static class Play
 {
+	// The game's static fields as they are when the program starts.
+	static readonly System.Collections.Generic.Dictionary<FieldInfo, object> Statics = typeof(CellGridState).Assembly.GetTypes()
+		.Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic); })
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.ToDictionary(f => f, f => f.GetValue(null));
+
 	/// <summary>A run of the program; with a PlayerPrefs file, a run that keeps what the last one saved.</summary>
 	public static Host.Game NewGame(string prefs = null)
 	{
@@ -17,12 +24,8 @@ static class Play
 		if (prefs == null) PlayerPrefs.DeleteAll();
 		Social.Reset();
 		Store.AnswersPaid = false;
-		foreach (var type in typeof(CellGridState).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-		{
-			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
-			type.TypeInitializer?.Invoke(null, null);
-		}
+		Store.Asked.Clear();
+		foreach (var field in Statics) field.Key.SetValue(null, field.Value);
 		var game = new Host.Game();
 		game.Start();
 		return game;

@@ -186,11 +186,14 @@ public class ScoreAndSceneRulesTests
 	[InlineData(2, "Main1")]
 	[InlineData(6, "Main5")]
 	[InlineData(7, "Main0")]
+	[InlineData(3, "Quick2")]
 	public void TheLevelPicksTheSceneVariant(int level, string scene)
 	{
 		var game = Play.Campaign();
 		DataManager.SetValue(DataManager.SaveData.level, level);
-		SceneChecker.Instance.LoadMain();
+		PlayerPrefs.SetInt("QuickDataManager+SaveDatalevel", level);
+		if (scene.StartsWith("Main")) SceneChecker.Instance.LoadMain();
+		else SceneChecker.Instance.LoadQuick();
 		game.Execute("wait 0.1");
 		Assert.Equal(scene, StandIn.Engine.ActiveScene);
 	}

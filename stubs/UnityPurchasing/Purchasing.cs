@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a local store that initializes at once with
-// the products it is given and answers every purchase unpaid (failed). Only a test may set
-// StandIn.Store.AnswersPaid to have it answer paid; nothing is bought or charged.
+// the products it is given and answers every purchase unpaid (failed), and the IAP button that
+// asks it for its product. Only a test may set StandIn.Store.AnswersPaid to have it answer
+// paid; nothing is bought or charged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -106,6 +107,28 @@ namespace UnityEngine.Purchasing
 		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
 	}
 
+	/// <summary>A shop button: a click asks the store for its product; the store's answer
+	/// reaches onPurchaseComplete or onPurchaseFailed.</summary>
+	public class IAPButton : MonoBehaviour
+	{
+		[Serializable] public class OnPurchaseCompletedEvent : UnityEngine.Events.UnityEvent<Product> { }
+		[Serializable] public class OnPurchaseFailedEvent : UnityEngine.Events.UnityEvent<Product> { }
+
+		public string productId;
+		public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
+		public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
+
+		void Start() { GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Purchase); }
+
+		void Purchase()
+		{
+			var store = StandIn.Store.Current;
+			var product = store == null ? null : store.products.WithID(productId);
+			if (product == null) onPurchaseFailed.Invoke(null);
+			else store.Purchase(product, onPurchaseComplete.Invoke, onPurchaseFailed.Invoke);
+		}
+	}
+
 	public static class UnityPurchasing
 	{
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -141,8 +164,15 @@ namespace StandIn
 		public ProductCollection products { get; private set; }
 		public void InitiatePurchase(Product product)
 		{
-			if (AnswersPaid) listener.ProcessPurchase(new PurchaseEventArgs(product));
-			else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+			Purchase(product, p => listener.ProcessPurchase(new PurchaseEventArgs(p)), p => listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined));
+		}
+		/// <summary>Every purchase asked of the store, by product id.</summary>
+		public static readonly List<string> Asked = new List<string>();
+		internal void Purchase(Product product, Action<Product> paid, Action<Product> failed)
+		{
+			Asked.Add(product.definition.id);
+			if (AnswersPaid) paid(product);
+			else failed(product);
 		}
 		public T GetExtension<T>() where T : UnityEngine.Purchasing.Extension.IStoreExtension { return (T)(object)this; }
 		/// <summary>The restore goes through; nothing was ever paid here, so nothing comes back.</summary>
