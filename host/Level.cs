@@ -17,6 +17,12 @@ namespace Host
 		static void Level(string name)
 		{
 			bool quick = name.StartsWith("Quick");
+			Board(quick ? "CellGridQuick" : "CellGrid", quick ? CellGrid.GameModes.Quick : CellGrid.GameModes.Main, 6, 8);
+		}
+
+		/// <summary>What every board scene holds; returns its prefabs by name.</summary>
+		static Dictionary<string, GameObject> Board(string gridName, CellGrid.GameModes mode, int width, int height)
+		{
 			var functions = Functions();
 			Camera();
 			Make("Main Camera").Add<CameraController>(c => { c.Cam = c.transform; c.SwitchView = KeyCode.Space; });
@@ -64,7 +70,7 @@ namespace Host
 			players.Child("HumanPlayer").Add<HumanPlayer>(p => p.PlayerNumber = 0);
 			players.Child("NaiveAiPlayer").Add<NaiveAiPlayer>(p => p.PlayerNumber = 1);
 
-			var grid = Make(quick ? "CellGridQuick" : "CellGrid");
+			var grid = Make(gridName);
 			var lives = Make("Canvas/Lives").Add<Hearts>(h =>
 			{
 				h.Align = Hearts.Alignment.horizontal;
@@ -78,9 +84,9 @@ namespace Host
 			var abilityButtons = new[] { "Jump", "Range", "Heal", "Item" }.Select(AbilityButton).ToList();
 			grid.Add<CellGrid>(c =>
 			{
-				c.GameMode = quick ? CellGrid.GameModes.Quick : CellGrid.GameModes.Main;
-				c.GridWidth = 6;
-				c.GridHeight = 8;
+				c.GameMode = mode;
+				c.GridWidth = width;
+				c.GridHeight = height;
 				c._transition = grid.Add<TransitionEffects>();
 				c.PlayersParent = players.transform;
 				c.UpgradesParent = upgrades.transform.Find("Choices");
@@ -88,6 +94,7 @@ namespace Host
 				c.AbilityButtons = abilityButtons;
 			});
 			Menus(functions);
+			return prefabs;
 		}
 
 		static Transform Stack(string name, float slot)
@@ -285,7 +292,7 @@ namespace Host
 				p[name] = Prefab(name, go => { go.Add<SpriteRenderer>(); go.Add<Obstacle>(o => o.SpawnAmount = 2); });
 			foreach (var name in new[] { "Grass", "Flowers" })
 				p[name] = Prefab(name, go => { go.Add<SpriteRenderer>(); go.Add<Decoration>(d => d.SpawnAmount = 3); });
-			p["Exit"] = Prefab("Exit", go => go.Add<SpriteRenderer>());
+			p["Exit"] = Prefab("LevelExit", go => { go.Add<SpriteRenderer>(); go.Add<highlightExit>(); });
 			p["UpgradeTile"] = Prefab("UpgradeTile", go => { go.Child("Unused").Add<SpriteRenderer>(); go.Child("Used").Add<SpriteRenderer>(); });
 			p["Barrel"] = Prefab("Barrel", go =>
 			{

@@ -66,19 +66,41 @@ public class PCGCellGenerator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Units that the scene already holds join the grid on the cells they stand on.
+	/// What a hand-laid board holds joins the grid on the cells it stands on: its units, its exit
+	/// (the tile that highlights the exit) and its explosive barrel.
 	/// </summary>
 	public void CheckPreSpawnedUnits()
 	{
 		foreach (Unit unit in FindObjectsOfType<Unit>())
 		{
-			unit.Cell = CellGrid.Instance.Cells.Find(c => DataManager.InsideCell(unit.transform, c.transform));
+			unit.Cell = CellUnder(unit.transform);
 			if (unit.Cell == null || CellGrid.Instance.Units.Contains(unit))
 				continue;
 			unit.Cell.IsTaken = true;
 			unit.Initialize();
 			CellGrid.Instance.Units.Add(unit);
 		}
+		highlightExit exit = FindObjectOfType<highlightExit>();
+		if (exit != null && CellUnder(exit.transform) != null)
+		{
+			Cell exitCell = CellUnder(exit.transform);
+			exitCell.IsExit = true;
+			exitCell.IsTaken = true;
+			exit.transform.SetParent(exitCell.transform);
+		}
+		ExplosiveBarrel barrel = FindObjectOfType<ExplosiveBarrel>();
+		if (barrel != null && CellUnder(barrel.transform) != null)
+		{
+			barrel.Cell = CellUnder(barrel.transform);
+			barrel.Cell.IsExplosive = true;
+			barrel.Cell.IsTaken = true;
+			CellGrid.Instance.Explosives = barrel;
+		}
+	}
+
+	private static Cell CellUnder(Transform placed)
+	{
+		return CellGrid.Instance.Cells.Find(c => DataManager.InsideCell(placed, c.transform));
 	}
 
 	/// <summary>
