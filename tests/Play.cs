@@ -50,7 +50,7 @@ static class Play
 	/// these cells.</summary>
 	public static void Board((int x, int y) hero, params (string name, int x, int y)[] enemies)
 	{
-		Tile(c => c.IsExit, "Exit", At(5, 7), c => c.IsExit = true);
+		Tile(c => c.IsExit, "LevelExit", At(5, 7), c => c.IsExit = true);
 		Tile(c => c.IsUpgrade, "UpgradeTile", At(5, 0), c => c.IsUpgrade = true);
 		UpgradeController.Instance.cell = At(5, 0);
 		foreach (var unit in Grid.Units.Where(u => u is Enemy).ToList()) { Grid.Units.Remove(unit); Object.Destroy(unit.gameObject); }
