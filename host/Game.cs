@@ -135,18 +135,16 @@ namespace Host
 			return "";
 		}
 
-		/// <summary>A finger put down in the middle of the screen and lifted a fifth of the
-		/// screen away in the given direction.</summary>
+		/// <summary>A finger swipes towards that side of the board. The board lies turned on
+		/// the screen, so its up runs up and to the right there, its right down and to the right.</summary>
 		string Swipe(string direction)
 		{
-			var d = direction == "up" ? Vector2.up : direction == "down" ? Vector2.down : direction == "left" ? Vector2.left : direction == "right" ? Vector2.right : Vector2.zero;
+			var d = direction == "up" ? new Vector2(1, 1) : direction == "down" ? new Vector2(-1, -1) : direction == "left" ? new Vector2(-1, 1) : direction == "right" ? new Vector2(1, -1) : Vector2.zero;
 			if (d == Vector2.zero) return "unknown command: swipe " + direction + "\n";
 			var start = new Vector2(Screen.width / 2, Screen.height / 2);
 			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Began, position = start });
 			Wait(0);
-			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Moved, position = start + d * (Screen.height / 10) });
-			Wait(0);
-			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Ended, position = start + d * (Screen.height / 5) });
+			UnityEngine.Input.AddTouch(new Touch { phase = TouchPhase.Ended, position = start + d * (Screen.height / 8) });
 			Wait(0);
 			return "";
 		}

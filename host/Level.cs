@@ -25,9 +25,26 @@ namespace Host
 		{
 			var functions = Functions();
 			Camera();
-			Make("Main Camera").Add<CameraController>(c => { c.Cam = c.transform; c.SwitchView = KeyCode.Space; });
+			var view = Make("Main Camera").Add<CameraController>(c =>
+			{
+				c.Cam = c.transform;
+				c.ActivateFollow = true;
+				c.TargetString = "Lumberman";
+				c.FollowSpeed = 50;
+				c.Mode = CameraController.FollowMode.slow;
+				c.CamMode = CameraController.CameraMode.BirdsEye;
+				c.CamBirdsEyePos = c.StartPosBird = new Vector3(0.45f, 0.2f, -1f);
+				c.CamTopDownPos = c.StartPosTop = new Vector3(0.45f, 0.55f, -1.2f);
+				c.SwitchView = KeyCode.Space;
+			});
+			Make("Main Camera").Add<ScreenShake>();
+			Button("Canvas/ViewButton", "VIEW", () => view.CallCameraAnimation(0.5f));
+			// Hints for the platform in use: PlatformCheck removes the other one.
+			Text("Canvas/Controls/Keys", "Move with WASD or the arrow keys").gameObject.Add<PlatformSpecificComponent>(p => { p.UseOn = PlatformCheck.Platform.MouseKeyboard; p.ActiveOnStart = true; });
+			Text("Canvas/Controls/Swipe", "Swipe to move").gameObject.Add<PlatformSpecificComponent>(p => { p.UseOn = PlatformCheck.Platform.Touch; p.ActiveOnStart = true; });
+			Scenery();
 			Make("PlatformChecker").Add<PlatformCheck>();
-			Make("SwipeManager").Add<SwipeManager>();
+			Make("SwipeManager").Add<SwipeManager>(m => m.minSwipeLength = 50);
 			Make("KeyboardManager").Add<KeyboardManager>();
 			var data = Data();
 			var units = Make("Units").transform;
@@ -71,6 +88,8 @@ namespace Host
 			players.Child("NaiveAiPlayer").Add<NaiveAiPlayer>(p => p.PlayerNumber = 1);
 
 			var grid = Make(gridName);
+			Make(gridName + "/GridSprite").Add<SpriteRenderer>();
+			Make(gridName + "/GridSprite").Add<RandomGrid>();
 			var lives = Make("Canvas/Lives").Add<Hearts>(h =>
 			{
 				h.Align = Hearts.Alignment.horizontal;
@@ -96,6 +115,48 @@ namespace Host
 			Menus(functions);
 			return prefabs;
 		}
+
+		/// <summary>The scenery around the board, each piece with the effect script that moves,
+		/// tints or switches it.</summary>
+		static void Scenery()
+		{
+			var scenery = Make("Scenery");
+			GameObject Piece(string name, params Type[] components)
+			{
+				var piece = scenery.Child(name);
+				foreach (var c in components) piece.AddComponent(c);
+				return piece;
+			}
+			Piece("Windmill").Add<Rotate>(r => r.rotateSpeed = 20);
+			Piece("Rays").Add<RotateRays>();
+			Piece("Cactus").Add<Wiggle>();
+			Piece("Shrooms").Add<Shrooms>();
+			Piece("Lamp", typeof(Light)).Add<Flicker>();
+			Piece("Sign", typeof(SpriteRenderer)).Add<Fader>(f => f.wait = 1);
+			Piece("Coin").Add<Pulsater>();
+			Piece("Water").Add<SimpleWave>();
+			Piece("Ripples").Add<SimpleWave2>();
+			Piece("Boat").Add<Buoyancy>();
+			Piece("Star").Add<FallingStar>(f => { f.target = Piece("Sky").transform; f.speed = 1; });
+			Piece("Campfire").Add<Fire>();
+			Piece("Stones", typeof(SpriteRenderer)).Add<GlowStones>();
+			var materials = Enumerable.Range(0, 6).Select(i => new Material { name = "Land" + i }).ToArray();
+			Piece("Crystal", typeof(SpriteRenderer)).Add<GlowMaterial>(g => { g.color = Color.white; g.material4 = materials[4]; });
+			var ground = Piece("Ground", typeof(SpriteRenderer));
+			ground.Add<materialSwitcher>(m => { for (int i = 0; i < 6; i++) m.Set("material" + i, materials[i]); });
+			ground.Add<Material4>(m => m.Set("material4", materials[4]));
+			ground.Add<RenderOrder>(r => r.renderOrder = -5);
+			Piece("Trees", typeof(SpriteRenderer)).Add<ObjectSwitcher>(o => { for (int i = 0; i < 6; i++) o.Set("object" + i, Piece("Trees/Land" + i).Also(t => t.SetActive(false))); });
+			Piece("Rocks").Add<RandomBoard>(r => r.allChildren = Enumerable.Range(0, 3).Select(i => Piece("Rocks/Rock" + i).Also(t => t.SetActive(false))).ToArray());
+			Piece("Bush").Add<RandomRotate>();
+			Piece("Dust", typeof(ParticleSystem), typeof(Renderer)).Add<ParticleRenderOrder>(r => r.renderOrder = 5);
+			Piece("Leaves").Add<ShowLeafs>();
+			Piece("Leaves").Add<LeafParticles>();
+			Piece("Leaves").Add<DisableParticles>(d => d.particles = Piece("Leaves/Particles"));
+			Piece("Overlay").Add<ParticlesDisplayer>(d => d.imageTransform = new GameObject("Image", typeof(RectTransform)).Also(i => i.transform.SetParent(Piece("Overlay").transform)).GetComponent<RectTransform>());
+		}
+
+		static GameObject Also(this GameObject go, Action<GameObject> with) { with(go); return go; }
 
 		static Transform Stack(string name, float slot)
 		{

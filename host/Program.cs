@@ -11,6 +11,8 @@ namespace Host
 		{
 			PlayerPrefs.File = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.txt";
 			if (Environment.GetEnvironmentVariable("GAME_LOG") != null) Engine.Log = Console.Error;
+			if (Environment.GetEnvironmentVariable("GAME_PLATFORM") != null)
+				Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("GAME_PLATFORM"), true);
 			var game = new Game();
 			game.Start();
 			Console.WriteLine("Type show, wait <seconds> or quit.");

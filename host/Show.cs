@@ -93,6 +93,8 @@ namespace Host
 				+ ", " + string.Join(",", abilities)
 				+ ", turn " + (grid.CurrentPlayerNumber == 0 ? "hero" : "enemies")
 				+ ", hero " + grid.Hero.GetComponent<SpriteRenderer>().sprite.name);
+			var view = Object.FindObjectOfType<CameraController>();
+			if (view != null) s.AppendLine("camera " + view.CamMode + " at " + view.transform.localPosition);
 		}
 
 		/// <summary>An empty cell's marking: o where the hero can go, x in an enemy's or the

@@ -44,6 +44,15 @@ namespace Host
 			};
 			foreach (var prompt in prompts) Text("Canvas/Steps/" + prompt.Key, prompt.Value);
 			Make("InstructionManager").Add<InstructionManager>();
+			Image("Canvas/MoveArrow").gameObject.Add<MoveArrow>();
+			// The attack tile of step 2 pulses once the step asks for it.
+			var tile = Make("HighlightTile");
+			tile.transform.position = new Vector3(3 * 0.1568f, 2 * 0.1568f);
+			tile.Add<highlightTile>(h =>
+			{
+				h.Highlight1 = tile.Child("Highlight1").Also(g => g.Add<SpriteRenderer>());
+				h.Highlight2 = tile.Child("Highlight2", false).Also(g => g.Add<SpriteRenderer>());
+			});
 
 			var units = Make("Units").transform;
 			Place(prefabs["Exit"], "LevelExit", 3, 6, null);

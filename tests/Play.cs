@@ -18,13 +18,14 @@ static class Play
 		.ToDictionary(f => f, f => f.GetValue(null));
 
 	/// <summary>A run of the program; with a PlayerPrefs file, a run that keeps what the last one saved.</summary>
-	public static Host.Game NewGame(string prefs = null)
+	public static Host.Game NewGame(string prefs = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 	{
 		PlayerPrefs.File = prefs;
 		if (prefs == null) PlayerPrefs.DeleteAll();
 		Social.Reset();
 		Store.AnswersPaid = false;
 		Store.Asked.Clear();
+		Engine.Platform = platform;
 		foreach (var field in Statics) field.Key.SetValue(null, field.Value);
 		var game = new Host.Game();
 		game.Start();
@@ -32,9 +33,9 @@ static class Play
 	}
 
 	/// <summary>A new campaign started from the start menu, the tutorial skipped, on its first level.</summary>
-	public static Host.Game Campaign(string prefs = null)
+	public static Host.Game Campaign(string prefs = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 	{
-		var game = NewGame(prefs);
+		var game = NewGame(prefs, platform);
 		game.Execute("wait 2");
 		game.Execute("press Canvas/StartButton");
 		game.Execute("press Canvas/StartTutorialMain/Skip");

@@ -69,9 +69,11 @@ namespace UnityEngine
 	{
 		/// <summary>Every clip played, in order: the stand-in records instead of sounding.</summary>
 		public readonly List<AudioClip> Played = new List<AudioClip>();
+		float end;
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { Played.Add(clip); isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		/// <summary>True while the clip last played has not run its length.</summary>
+		public bool isPlaying { get { return clip != null && Time.time < end; } }
+		public void Play() { Played.Add(clip); end = clip == null ? 0f : Time.time + clip.length; }
+		public void Stop() { end = 0f; }
 	}
 }
