@@ -38,15 +38,13 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public Sprite sprite { get; set; }
 		/// <summary>A sprite one unit square, as the scale of its object stretches it.</summary>
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return new Bounds { size = transform.lossyScale }; } }
 	}
 	public struct Bounds
 	{
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; }
 	}
-	public class Light : Behaviour { public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; }
+	public class Light : Behaviour { public float range { get; set; } = 10f; }
 	public class ParticleSystem : Component { }
 
 	public class Material : Object

@@ -29,7 +29,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Log?.WriteLine(message); }
-		public static void LogWarning(object message) { Engine.Log?.WriteLine(message); }
 		public static void LogError(object message)
 		{
 			Engine.Errors.Add(Convert.ToString(message));
@@ -41,7 +40,6 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -57,7 +55,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static int touchCount { get { return touchList.Count; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 
 		// The host's side: what happens in the next frame; cleared after it.

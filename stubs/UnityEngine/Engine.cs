@@ -15,7 +15,7 @@ namespace StandIn
 	{
 		static readonly List<GameObject> all = new List<GameObject>();
 		static readonly List<UnityEngine.Coroutine> coroutines = new List<UnityEngine.Coroutine>();
-		static readonly List<(MonoBehaviour owner, string method, float due, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+		static readonly List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<(UnityEngine.Object obj, float due)> pendingDestroy = new List<(UnityEngine.Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static int building;
@@ -94,9 +94,7 @@ namespace StandIn
 			foreach (var inv in invokes.Where(i => i.due <= Time.time).ToList())
 			{
 				invokes.Remove(inv);
-				if (!inv.owner) continue;
-				if (inv.repeat >= 0) invokes.Add((inv.owner, inv.method, inv.due + Math.Max(inv.repeat, FrameTime), inv.repeat));
-				Call(inv.owner, inv.method, null);
+				if (inv.owner) Call(inv.owner, inv.method, null);
 			}
 			foreach (var c in coroutines.ToList())
 			{
@@ -230,7 +228,7 @@ namespace StandIn
 					continue;
 				}
 				var y = top.Current;
-				if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { c.stack.Push(inner); continue; }
+				if (y is IEnumerator inner) { c.stack.Push(inner); continue; }
 				if (y is UnityEngine.Coroutine other && !other.done) other.waiters.Add(c);
 				c.waiting = Until(y);
 				return;
@@ -249,13 +247,11 @@ namespace StandIn
 				case WaitUntil w: return () => FrameCount > frame && w.predicate();
 				case WaitWhile w: return () => FrameCount > frame && !w.predicate();
 				case UnityEngine.Coroutine other: return () => other.done;
-				case CustomYieldInstruction cy: return () => !cy.keepWaiting;
 				default: return () => FrameCount > frame;
 			}
 		}
 
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) { invokes.Add((owner, method, Time.time + time, repeat)); }
-		internal static void CancelInvoke(MonoBehaviour owner, string method) { invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method)); }
+		internal static void Invoke(MonoBehaviour owner, string method, float time) { invokes.Add((owner, method, Time.time + time)); }
 
 		/// <summary>Calls a script's method by name, public or not, as the engine sends its
 		/// messages; an exception is logged, as Unity does, and the frame goes on.</summary>

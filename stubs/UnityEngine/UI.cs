@@ -34,10 +34,9 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
 	public class PointerEventData { }
-	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -50,12 +49,10 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
-		public float fillAmount { get; set; } = 1f;
 	}
 	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
 	}
 
 	public struct ColorBlock
@@ -66,7 +63,6 @@ namespace UnityEngine.UI
 	{
 		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; }
-		public Graphic targetGraphic { get; set; }
 	}
 	public class Button : Selectable, IPointerClickHandler
 	{
@@ -79,22 +75,16 @@ namespace UnityEngine.UI
 	}
 	public class Slider : Selectable
 	{
-		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		float _value;
-		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
 		public bool wholeNumbers { get; set; }
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float value
 		{
 			get { return _value; }
 			set
 			{
-				var v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.RoundToInt(v);
-				if (v == _value) return;
-				_value = v;
-				onValueChanged.Invoke(v);
+				_value = Mathf.Clamp(value, 0f, maxValue);
+				if (wholeNumbers) _value = Mathf.RoundToInt(_value);
 			}
 		}
 	}
