@@ -260,14 +260,7 @@ public abstract class Unit : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Defend(Unit other, int damage)
 	{
-		TakeDamage(damage);
-		Animator.CallDefendAnimation(other.transform);
-		yield return new WaitUntil(Animator.NotMoving);
-		if (HitPoints == 0)
-		{
-			OnDestroyed();
-			CellGrid.Instance.OnUnitDestroyed2(this, other);
-		}
+		return TakeHit(other.transform, damage, () => CellGrid.Instance.OnUnitDestroyed2(this, other));
 	}
 
 	/// <summary>
@@ -276,21 +269,21 @@ public abstract class Unit : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Defend(Cell other, int damage)
 	{
-		TakeDamage(damage);
-		Animator.CallDefendAnimation(other.transform);
-		yield return new WaitUntil(Animator.NotMoving);
-		if (HitPoints == 0)
-		{
-			OnDestroyed();
-			CellGrid.Instance.OnUnitDestroyed(this, CellGrid.Instance.Hero);
-		}
+		return TakeHit(other.transform, damage, () => CellGrid.Instance.OnUnitDestroyed(this, CellGrid.Instance.Hero));
 	}
 
-	private void TakeDamage(int damage)
+	private IEnumerator TakeHit(Transform from, int damage, Action destroyed)
 	{
 		HitPoints = Mathf.Clamp(HitPoints - damage, 0, HitPoints);
 		if (PlayerNumber == 0)
 			CellGrid.Instance.Lives.UpdateHealth();
+		Animator.CallDefendAnimation(from);
+		yield return new WaitUntil(Animator.NotMoving);
+		if (HitPoints == 0)
+		{
+			OnDestroyed();
+			destroyed();
+		}
 	}
 
 	/// <summary>

@@ -98,22 +98,4 @@ public class LevelEndTests
 		Assert.Contains("level 2, hearts 2/3, jump 1/3,range 3/3,heal 3/3, turn hero", screen);
 		Play.NoErrors();
 	}
-
-	[Fact]
-	public void DyingOffersARevivalAndGivingUpShowsTheGameOverMenu()
-	{
-		var game = Play.Campaign();
-		Play.Board((3, 2), ("RedSoldier", 3, 6));
-		Play.Grid.Hero.HitPoints = 1;
-		game.Execute("click 3 3");
-		game.Execute("wait 4");
-		var screen = game.Execute("show");
-		Assert.Contains("panel FreeRevives", screen);
-		game.Execute("press Canvas/FreeRevives/Close");
-		game.Execute("wait 3");
-		screen = game.Execute("show");
-		Assert.Contains("panel GameOverMenu", screen);
-		Assert.DoesNotContain("FreeRevives", screen);
-		Play.NoErrors();
-	}
 }

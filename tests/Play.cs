@@ -81,6 +81,20 @@ static class Play
 		Grid.CellGridState = new CellGridStateUnitSelected(Grid, Grid.Hero, false);
 	}
 
+	/// <summary>A campaign where the hero, on its last heart, steps into a red enemy's line of
+	/// fire and is shot dead on the enemies' turn.</summary>
+	public static Host.Game ShotDead(int freeRevives = 0, int revives = 0)
+	{
+		var game = Campaign();
+		Board((3, 2), ("RedSoldier", 3, 6));
+		PlayerPrefs.SetInt("FreeRevives", freeRevives);
+		PlayerPrefs.SetInt("Revives", revives);
+		Grid.Hero.HitPoints = 1;
+		game.Execute("click 3 3");
+		game.Execute("wait 4");
+		return game;
+	}
+
 	/// <summary>An item (Medkit, Shoes or Bullet) on a cell, as the generator places one.</summary>
 	public static Item Item(string name, int x, int y)
 	{

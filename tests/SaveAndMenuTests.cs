@@ -132,17 +132,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheGameOverMenuListsTheScoreAndRetryStartsAFreshRun()
+	public void DyingOffersARevivalAndGivingUpShowsTheScoresAndRetryStartsAFreshRun()
 	{
-		var game = Play.Campaign();
-		Play.Board((3, 2), ("RedSoldier", 3, 6));
-		Play.Grid.Hero.HitPoints = 1;
-		game.Execute("click 3 3");
-		game.Execute("wait 4");
+		var game = Play.ShotDead();
+		Assert.Contains("panel FreeRevives", game.Execute("show"));
 		Assert.Equal("False", PlayerPrefs.GetString("MainDataManager+SaveDataload"));
 		game.Execute("press Canvas/FreeRevives/Close");
 		game.Execute("wait 3");
-		Assert.Contains("1.\tBOUNTY: $1000", game.Execute("show"));
+		var over = game.Execute("show");
+		Assert.Contains("panel GameOverMenu", over);
+		Assert.Contains("1.\tBOUNTY: $1000", over);
+		Assert.DoesNotContain("FreeRevives", over);
 		game.Execute("press Canvas/GameOverMenu/Retry");
 		game.Execute("wait 4");
 		var screen = game.Execute("show");

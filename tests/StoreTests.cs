@@ -68,13 +68,7 @@ public class StoreTests
 	[Fact]
 	public void AReviveIsSpentAndPlayGoesOnFromTheSameBoard()
 	{
-		var game = Play.Campaign();
-		Play.Board((3, 2), ("RedSoldier", 3, 6));
-		PlayerPrefs.SetInt("FreeRevives", 1);
-		PlayerPrefs.SetInt("Revives", 2);
-		Play.Grid.Hero.HitPoints = 1;
-		game.Execute("click 3 3");
-		game.Execute("wait 4");
+		var game = Play.ShotDead(1, 2);
 		Assert.Contains("panel Continue \"REVIVE\" \"GIVE UP\" \"2 LEFT\"", game.Execute("show"));
 		game.Execute("press Canvas/Continue/Revive");
 		game.Execute("wait 4");
@@ -89,12 +83,7 @@ public class StoreTests
 	[Fact]
 	public void WithoutRevivesTheOverlayForAnUnboughtGameShows()
 	{
-		var game = Play.Campaign();
-		Play.Board((3, 2), ("RedSoldier", 3, 6));
-		PlayerPrefs.SetInt("FreeRevives", 1);
-		Play.Grid.Hero.HitPoints = 1;
-		game.Execute("click 3 3");
-		game.Execute("wait 4");
+		var game = Play.ShotDead(1);
 		var screen = game.Execute("show");
 		Assert.Contains("panel ReviveOverlayFG", screen);
 		Assert.DoesNotContain("panel Continue", screen);
