@@ -48,6 +48,26 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void BuyingTheFullGameInPlayHidesTheOffersForAnUnboughtGame()
+	{
+		var game = EmptyAbility();
+		PlayerPrefs.SetInt("FreeRestocks", 1);
+		game.Execute("press Canvas/JumpButton");
+		game.Execute("wait 1");
+		Store.AnswersPaid = true;
+		game.Execute("press Canvas/ItemOverlay/FullGame");
+		game.Execute("wait 1");
+		Assert.Equal(1, PlayerPrefs.GetInt("PurchasedGame"));
+		Assert.Equal(10, PlayerPrefs.GetInt("Restocks"));
+		Assert.DoesNotContain("panel ItemOverlay ", game.Execute("show"));
+		PlayerPrefs.SetInt("Restocks", 0);
+		game.Execute("press Canvas/JumpButton");
+		game.Execute("wait 1");
+		Assert.Contains("panel ItemOverlay2 ", game.Execute("show"));
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheFreeRestocksAreGivenOnlyOnce()
 	{
 		var game = EmptyAbility();
