@@ -131,21 +131,23 @@ namespace StandIn
 		static void Wake(GameObject go)
 		{
 			if (building > 0 || go.isAsset || !go.activeInHierarchy) return;
-			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-			{
-				if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake", null); }
-				if (mb.enabled && !mb.onEnableCalled && !mb.destroyed && go.activeInHierarchy) { mb.onEnableCalled = true; Call(mb, "OnEnable", null); }
-			}
+			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
 			foreach (Transform child in go.transform) Wake(child.gameObject);
+		}
+		static void Wake(MonoBehaviour mb)
+		{
+			if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake", null); }
+			if (mb.enabled && !mb.onEnableCalled && !mb.destroyed && mb.gameObject.activeInHierarchy) { mb.onEnableCalled = true; Call(mb, "OnEnable", null); }
 		}
 		static void Sleep(GameObject go)
 		{
-			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-			{
-				StopCoroutines(c => c.owner == mb);
-				if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable", null); }
-			}
+			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Sleep(mb);
 			foreach (Transform child in go.transform) if (child.gameObject.activeSelf) Sleep(child.gameObject);
+		}
+		static void Sleep(MonoBehaviour mb)
+		{
+			StopCoroutines(c => c.owner == mb);
+			if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable", null); }
 		}
 		internal static void ActiveChanged(GameObject go, bool nowActive)
 		{
@@ -161,9 +163,7 @@ namespace StandIn
 		internal static void Added(Component c)
 		{
 			if (!(c is MonoBehaviour mb) || building > 0 || c.gameObject.isAsset || !c.gameObject.activeInHierarchy) return;
-			mb.awoken = true;
-			Call(mb, "Awake", null);
-			if (mb.enabled && !mb.destroyed) { mb.onEnableCalled = true; Call(mb, "OnEnable", null); }
+			Wake(mb);
 		}
 
 		internal static void ScheduleDestroy(UnityEngine.Object obj, float t) { pendingDestroy.Add((obj, Time.time + t)); }
@@ -180,8 +180,7 @@ namespace StandIn
 			{
 				if (c is MonoBehaviour mb)
 				{
-					StopCoroutines(co => co.owner == mb);
-					if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable", null); }
+					Sleep(mb);
 					if (mb.awoken) Call(mb, "OnDestroy", null);
 				}
 				c.destroyed = true;
