@@ -174,11 +174,11 @@ namespace Host
 			return button;
 		}
 
-		/// <summary>The upgrade menu, out of sight: per ability its standard and advanced upgrades
-		/// and a restock.</summary>
+		/// <summary>The upgrade menu, closed until the upgrade tile opens it: per ability its
+		/// standard and advanced upgrades and a restock.</summary>
 		static GameObject UpgradeMenu()
 		{
-			var menu = Make("Canvas/Upgrades");
+			var menu = Make("Canvas/Upgrades", false);
 			foreach (var ability in Abilities)
 			{
 				var group = "Choices/" + ability + "Buttons";
@@ -188,7 +188,7 @@ namespace Host
 				Upgrade(group + "/Standard/Capacity", ability + " holds <upgrade>", kind, global::Upgrades.Upgrade.Capacity, 3, 3, false);
 				Upgrade(group + "/Standard/Pickup", ability == "Heal" ? "<upgrade> hearts" : ability + " items give <upgrade>", kind, global::Upgrades.Upgrade.Pickup, ability == "Heal" ? 3 : 1, 2, false);
 				Upgrade(group + "/Standard/Ability", ability == "Heal" ? "Heal <upgrade> a time" : ability + " reaches <upgrade>", kind, global::Upgrades.Upgrade.Ability, ability == "Heal" ? 1 : ability == "Jump" ? 2 : 3, 2, false);
-				var perks = new[] { ": one more on each upgrade", ": refilled by a triple hit", ": an extra turn" };
+				var perks = new[] { " gets one more on each upgrade", " is refilled by a triple hit", " gives an extra turn" };
 				for (int i = 1; i <= 3; i++)
 					Upgrade(group + "/Advanced/Perk" + i, ability + perks[i - 1], kind, (global::Upgrades.Upgrade)System.Enum.Parse(typeof(global::Upgrades.Upgrade), "AdvancedUpgrade" + i), 0, 1, true);
 			}
@@ -207,6 +207,16 @@ namespace Host
 			// Every upgrade waits out of sight until the menu flies it in.
 			var button = Button("Canvas/Upgrades/" + path, label, null);
 			button.transform.localPosition = new Vector3(0, -500);
+			if (method == global::Upgrades.Upgrade.Restock)
+			{
+				// A refill shows Icon, Text and Text1 while the ability can take it, Icon2, Text2 and
+				// Text3 while it is full.
+				Image("Canvas/Upgrades/" + path + "/Icon");
+				Text("Canvas/Upgrades/" + path + "/Text1", "REFILL");
+				Image("Canvas/Upgrades/" + path + "/Icon2", false);
+				Text("Canvas/Upgrades/" + path + "/Text2", ability + " is full", false);
+				Text("Canvas/Upgrades/" + path + "/Text3", "NOT AVAILABLE", false);
+			}
 			var upgrade = button.gameObject.Add<global::Upgrades>(u => { u.Ability = ability; u.Method = method; u.UpgradeValue = value; u.Max = max; u.advancedUpgrade = advanced; });
 			button.onClick.AddListener(() => { upgrade.UseUpgrade(); UpgradeController.Instance.Close(); });
 		}

@@ -90,6 +90,7 @@ public class UpgradeController : TransitionEffects
         // AddAdvanced runs on every open, not only the first, so the advanced lists gain the same
         // buttons again each time the menu opens.
         AddAdvanced();
+        Active = true;
         CellGrid.Instance.CellGridState = new CellGridStateMenu(CellGrid.Instance, CellGrid.Instance.CellGridState);
         // The button set is built once. Later opens reuse Buttons as it stands.
         if (!Initialized)
@@ -103,7 +104,6 @@ public class UpgradeController : TransitionEffects
                     Unlock(i);
             }
             AddButtons();
-            Active = true;
             // Restocks fill the first three slots, so the drawn upgrades start at index 3.
             Buttons = new List<Button>(Restocks);
             if(ForceAdvance)
@@ -121,13 +121,13 @@ public class UpgradeController : TransitionEffects
             // purchase shows "2".
             int used = Buttons[i].GetComponent<Upgrades>().Used + 1;
             if(used > 1)
-                Buttons[i].GetComponentInChildren<Text>().text = Buttons[i].GetComponentInChildren<Text>().text.Replace("<level>", used.ToString());
+                Buttons[i].GetComponentInChildren<Text>(true).text = Buttons[i].GetComponentInChildren<Text>(true).text.Replace("<level>", used.ToString());
             else
-                Buttons[i].GetComponentInChildren<Text>().text = Buttons[i].GetComponentInChildren<Text>().text.Replace("<level>", string.Empty);
+                Buttons[i].GetComponentInChildren<Text>(true).text = Buttons[i].GetComponentInChildren<Text>(true).text.Replace("<level>", string.Empty);
             // The shown upgrade value is UpgradeValue + Used + 1. For example, UpgradeValue 2 with
             // Used 1 shows 4.
             int upgrade = Buttons[i].GetComponent<Upgrades>().UpgradeValue + Buttons[i].GetComponent<Upgrades>().Used + 1;
-            Buttons[i].GetComponentInChildren<Text>().text = Buttons[i].GetComponentInChildren<Text>().text.Replace("<upgrade>", upgrade.ToString());
+            Buttons[i].GetComponentInChildren<Text>(true).text = Buttons[i].GetComponentInChildren<Text>(true).text.Replace("<upgrade>", upgrade.ToString());
         }
         gameObject.SetActive(true);
         StartCoroutine(OpenMenu());

@@ -110,23 +110,33 @@ public class BarrelAndUpgradeTests
 		Play.NoErrors();
 	}
 
+	// The choices can be taken only from the open menu, a full ability's refill not at all; the
+	// menu closed unused opens again with the same choices.
 	[Fact]
 	public void TheUpgradeTileOpensTheMenuAndAPickIsAppliedSavedAndListed()
 	{
 		var game = Play.Campaign();
 		Play.Board((4, 0));
+		Assert.Contains("cannot be pressed", game.Execute("press Canvas/Upgrades/Choices/JumpButtons/Standard/Ability"));
 		game.Execute("click 5 0");
 		game.Execute("wait 3");
 		var menu = UpgradeController.Instance;
-		Assert.Contains("panel Upgrades [Canvas/Upgrades/Choices/HealButtons/Restock", game.Execute("show"));
+		Assert.Contains("panel Upgrades [Canvas/Upgrades/Choices/HealButtons/Restock \"Heal is full\"", game.Execute("show"));
+		Assert.Contains("cannot be pressed", game.Execute("press Canvas/Upgrades/Choices/HealButtons/Restock"));
+		var choices = menu.Buttons.ToList();
+		game.Execute("press Canvas/Upgrades/Exit");
+		game.Execute("wait 3");
+		Assert.DoesNotContain("panel Upgrades", game.Execute("show"));
+		game.Execute("click 5 0");
+		game.Execute("wait 3");
+		Assert.Contains("panel Upgrades", game.Execute("show"));
+		Assert.Equal(choices, menu.Buttons);
 		Assert.Equal(6, menu.Buttons.Count);
 		var pick = menu.Buttons[3].GetComponent<Upgrades>();
 		var ability = Play.Grid.Hero.FindAbility(pick.HeroAbility);
 		int max = ability.Max, upgrade = ability.Upgrade, pickup = ability.Pickup, hearts = Play.Grid.Hero.TotalHitPoints;
 		var label = pick.GetComponentInChildren<UnityEngine.UI.Text>().text;
-		var path = pick.name;
-		for (var t = pick.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		game.Execute("press " + path);
+		game.Execute("press " + Play.Path(pick));
 		game.Execute("wait 3");
 		Assert.Equal(1, pick.Used);
 		var kind = pick.Ability;
@@ -142,6 +152,32 @@ public class BarrelAndUpgradeTests
 		game.Execute("wait 2");
 		var screen = game.Execute("show");
 		Assert.Matches("panel UpgradeOverview .*\"" + label + "\"", screen);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheAdvancedUpgradeForcedOnLevelFiveIsListedInTheOverview()
+	{
+		var game = Play.Campaign();
+		for (int level = 1; level < 5; level++)
+		{
+			Play.Board((5, 6));
+			game.Execute("click 5 7");
+			game.Execute("wait 6");
+		}
+		Play.Board((4, 0));
+		game.Execute("click 5 0");
+		game.Execute("wait 3");
+		var pick = UpgradeController.Instance.ForcedUpgrade.GetComponent<Upgrades>();
+		Assert.Equal(Upgrades.Upgrade.AdvancedUpgrade1, pick.Method);
+		var label = pick.GetComponentInChildren<UnityEngine.UI.Text>().text;
+		game.Execute("press " + Play.Path(pick));
+		game.Execute("wait 3");
+		Assert.True(Play.Grid.Hero.FindAbility(pick.HeroAbility).Applied[0]);
+		game.Execute("press Canvas/OverviewButton");
+		game.Execute("press Canvas/UpgradeOverview/" + pick.Ability + "/Tab");
+		game.Execute("wait 2");
+		Assert.Matches("panel UpgradeOverview .*\"" + label + "\"", game.Execute("show"));
 		Play.NoErrors();
 	}
 }

@@ -135,5 +135,13 @@ static class Play
 		unit.transform.position = unit.Cell.transform.position;
 	}
 
+	/// <summary>The path of an object from its scene root, as press takes it.</summary>
+	public static string Path(Component c)
+	{
+		var path = c.name;
+		for (var t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+
 	public static void NoErrors() { Assert.Empty(Engine.Errors); }
 }

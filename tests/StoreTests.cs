@@ -132,3 +132,28 @@ public class StoreTests
 		Play.NoErrors();
 	}
 }
+
+public class SurvivorTests
+{
+	[Fact]
+	public void AFirstBoughtSurvivorRunGoesOnToItsFourthLand()
+	{
+		var game = Play.NewGame();
+		game.Execute("wait 2");
+		Store.AnswersPaid = true;
+		game.Execute("press Canvas/PurchaseButton");
+		game.Execute("wait 1");
+		game.Execute("press Canvas/SurvivorMode");
+		game.Execute("wait 4");
+		for (int land = 1; land <= 3; land++)
+		{
+			Play.Board((5, 6));
+			game.Execute("click 5 7");
+			game.Execute("wait 6");
+		}
+		var screen = game.Execute("show");
+		Assert.Contains("scene Quick3", screen);
+		Assert.Contains("level 4,", screen);
+		Play.NoErrors();
+	}
+}
