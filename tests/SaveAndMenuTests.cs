@@ -101,9 +101,12 @@ public class MenuTests
 		game.Execute("wait 3");
 		Assert.Contains("arrow:off", game.Execute("show"));
 		game.Execute("press Canvas/Settings/Buttons/arrow");
+		game.Execute("press Canvas/Settings/Buttons/frame");
+		Assert.Equal(30, Application.targetFrameRate);
 		game.Execute("slide Canvas/Settings/Buttons/FrameRate 1");
 		game.Execute("press Canvas/Settings/Cross");
 		game.Execute("wait 3");
+		Assert.Equal(1, PlayerPrefs.GetInt("fps"));
 		Assert.Equal(60, Application.targetFrameRate);
 		game.Execute("press Canvas/SettingsButton");
 		game.Execute("wait 3");

@@ -28,6 +28,9 @@ namespace StandIn
 		public static string[] BuildList = new string[0];
 		/// <summary>Lays out a scene's objects by its name; the host sets it.</summary>
 		public static Action<string> SceneBuilder;
+		/// <summary>What the scene's builder leaves to do once its objects have woken, as a scene's
+		/// set-up that hides what it holds open at load.</summary>
+		public static Action SceneSetUp;
 		/// <summary>What Resources.Load finds, by path; the host fills it.</summary>
 		public static readonly Dictionary<string, UnityEngine.Object> Resources = new Dictionary<string, UnityEngine.Object>();
 		/// <summary>Objects made while true are prefabs: templates outside the scene.</summary>
@@ -64,9 +67,11 @@ namespace StandIn
 			ActiveScene = name;
 			ActiveSceneIndex = Array.IndexOf(BuildList, name);
 			building++;
+			SceneSetUp = null;
 			try { SceneBuilder?.Invoke(name); }
 			finally { building--; }
 			foreach (var go in Live().Where(g => g.transform.parent == null).ToList()) Wake(go);
+			SceneSetUp?.Invoke();
 			foreach (var go in survivors)
 				foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) Call(c, "OnLevelWasLoaded", ActiveSceneIndex);
 		}
