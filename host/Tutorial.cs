@@ -42,7 +42,14 @@ namespace Host
 				{ "Step1", "Swipe up" }, { "Step2c", "Swipe up to attack" }, { "Step4", "Collect the boot" }, { "Step8", "Collect the canteen" },
 				{ "Step10", "Collect the ammunition" }, { "Step13", "Collect the shoot item" }, { "Step15", "Move forward" }, { "Step16", "Attack the returned enemy" },
 			};
-			foreach (var prompt in prompts) Text("Canvas/Steps/" + prompt.Key, prompt.Value);
+			foreach (var prompt in prompts)
+			{
+				Text("Canvas/Steps/" + prompt.Key, prompt.Value);
+				// Each prompt's icon fades in once the prompt shows.
+				var icon = Image("Canvas/Steps/" + prompt.Key + "/Icon");
+				icon.color = Clear;
+				icon.gameObject.Add<ImageFader>(f => f.wait = 0.25f);
+			}
 			Make("InstructionManager").Add<InstructionManager>();
 			Image("Canvas/MoveArrow").gameObject.Add<MoveArrow>();
 			// The attack tile of step 2 pulses once the step asks for it.

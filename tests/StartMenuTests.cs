@@ -1,3 +1,6 @@
+using System.IO;
+using StandIn;
+using UnityEngine;
 using Xunit;
 
 public class StartMenuTests
@@ -13,5 +16,45 @@ public class StartMenuTests
 		Assert.Matches("panel Opening, scale (1[5-9]|2[0-5])", game.Execute("show"));
 		game.Execute("wait 2");
 		Assert.DoesNotContain("Opening", game.Execute("show"));
+	}
+
+	[Fact]
+	public void TheDayOverlayLightsTheIconsOfTheLandsReachedOnly()
+	{
+		var game = Play.Campaign();
+		Play.Board((5, 6));
+		game.Execute("click 5 7");
+		game.Execute("wait 6");
+		game.Execute("press Canvas/PauseButton");
+		game.Execute("wait 3");
+		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
+		game.Execute("wait 3");
+		game.Execute("press Canvas/StartButton");
+		var marker = Object.FindObjectOfType<MoveMarker>();
+		Assert.True(marker.p1.transform.GetChild(0).gameObject.activeSelf);
+		Assert.False(marker.p2.transform.GetChild(0).gameObject.activeSelf);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheNextStartOfABoughtGameShowsSurvivorModeWithoutItsUnlockHint()
+	{
+		var prefs = Path.GetTempFileName();
+		try
+		{
+			File.Delete(prefs);
+			var game = Play.NewGame(prefs);
+			game.Execute("wait 2");
+			Store.AnswersPaid = true;
+			game.Execute("press Canvas/PurchaseButton");
+			game.Execute("wait 1");
+			game.Execute("quit");
+			game = Play.NewGame(prefs);
+			game.Execute("wait 2");
+			var screen = game.Execute("show");
+			Assert.Contains("button SurvivorMode \"SURVIVOR\"", screen);
+			Assert.DoesNotContain("Reach level 2", screen);
+		}
+		finally { File.Delete(prefs); }
 	}
 }

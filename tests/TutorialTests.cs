@@ -41,6 +41,22 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void AStepsPromptFadesInAndItsIconHidesWhileTheHeroMoves()
+	{
+		var game = FirstRunTutorial();
+		game.Execute("wait 6");
+		Assert.Contains("panel Steps \"Swipe up\"", game.Execute("show"));
+		var icon = GameObject.Find("Step1").transform.Find("Icon").GetComponent<UnityEngine.UI.Image>();
+		Assert.True(icon.enabled && icon.color.a > 0.9f);
+		game.Execute("click 3 1");
+		game.Execute("wait 0.2");
+		Assert.False(icon.enabled);
+		game.Execute("wait 5");
+		Assert.True(icon.enabled);
+		Assert.DoesNotContain("\"Swipe up\"", game.Execute("show"));
+	}
+
+	[Fact]
 	public void AClickOnACellTheStepDoesNotAskForChangesNothing()
 	{
 		var game = FirstRunTutorial();
