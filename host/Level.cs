@@ -281,7 +281,7 @@ namespace Host
 				o.Set("_beginTab", tabs[0]);
 				o.Set("_outMenuPosition", new Vector2(0, -500));
 			});
-			Button("Canvas/UpgradeOverview/Close", "CLOSE", () => overview.GetComponent<UpgradeOverview>().StartCoroutine(overview.GetComponent<UpgradeOverview>().CloseMenu()));
+			Button("Canvas/UpgradeOverview/Close", "CLOSE", overview.GetComponent<UpgradeOverview>().Close);
 			overview.SetActive(false);
 			Button("Canvas/OverviewButton", "UPGRADES", () => overview.SetActive(true));
 

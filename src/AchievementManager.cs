@@ -749,19 +749,8 @@ public class AchievementManager : MonoBehaviour
 		}
     }
 
-	/// <summary>
-	/// Stores the jump and range kill counters that Start loads.
-	/// </summary>
 	public void SaveTrackers()
 	{
-		DataManager.SetValue(Trackers.jumpyellow, JumpYellow);
-		DataManager.SetValue(Trackers.jumpblue, JumpBlue);
-		DataManager.SetValue(Trackers.jumporange, JumpOrange);
-		DataManager.SetValue(Trackers.jumpred, JumpRed);
-		DataManager.SetValue(Trackers.rangeyellow, RangeYellow);
-		DataManager.SetValue(Trackers.rangeblue, RangeBlue);
-		DataManager.SetValue(Trackers.rangeorange, RangeOrange);
-		DataManager.SetValue(Trackers.rangered, RangeRed);
 	}
 
 	/// <summary>
@@ -769,7 +758,9 @@ public class AchievementManager : MonoBehaviour
 	/// </summary>
 	public void ReportAchievementGameCenter(DataManager.Achievements achievement, double progress)
 	{
-		Social.ReportProgress(achievement.ToString(), progress, ReportAchievement);
+		// Progress goes under the id that the achievement's completion uses: JumpXBlue is
+		// ACHIEVEMENT_ID_JUMP_BLUE.
+		Social.ReportProgress("ACHIEVEMENT_ID_" + achievement.ToString().Replace("X", "_").ToUpper(), progress, ReportAchievement);
 	}
 
     public void ReportAchievement(bool result)

@@ -367,8 +367,8 @@ public class CellGrid : MonoBehaviour
 
 	public void OnUnitDestroyed(Unit sender, Unit killer)
 	{
-		// The hero is never taken out of Units; its death plays an animation and clears the load
-		// flag, so the next launch does not resume a lost run.
+		// Unlike an enemy, the hero is not taken out of Units here; its death plays an animation and
+		// clears the load flag, so the next launch does not resume a lost run.
 		if (sender.Equals(GameObject.Find("Lumberman").GetComponent<MyHero>()))
 		{
 			var anim = (HeroAnimator)sender.Animator;

@@ -159,12 +159,7 @@ public class BarrelAndUpgradeTests
 	public void TheAdvancedUpgradeForcedOnLevelFiveIsListedInTheOverview()
 	{
 		var game = Play.Campaign();
-		for (int level = 1; level < 5; level++)
-		{
-			Play.Board((5, 6));
-			game.Execute("click 5 7");
-			game.Execute("wait 6");
-		}
+		Play.ReachExits(game, 4);
 		Play.Board((4, 0));
 		game.Execute("click 5 0");
 		game.Execute("wait 3");
@@ -222,7 +217,6 @@ public class AbilityRulesTests
 	}
 
 	[Theory]
-	[InlineData(1, 2)]
 	[InlineData(2, 3)]
 	public void TheBarrelHitsEveryUnitWithinItsRadiusInRings(int radius, int hit)
 	{

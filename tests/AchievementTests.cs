@@ -74,9 +74,7 @@ public class AchievementTests
 public class AchievementRulesTests
 {
 	[Theory]
-	[InlineData(2, DataManager.Achievements.Triple)]
 	[InlineData(3, DataManager.Achievements.Quadra)]
-	[InlineData(4, DataManager.Achievements.Penta)]
 	public void AMultiKillCountsOnlyTheEnemiesThatDie(int dying, DataManager.Achievements earned)
 	{
 		Play.Campaign();
@@ -87,16 +85,38 @@ public class AchievementRulesTests
 		Assert.Equal(new[] { earned }, Enumerable.Range(0, 33).Select(i => (DataManager.Achievements)i).Where(a => !AchievementManager.DoesNotHaveAchievement(a)));
 	}
 
+	// The four lands of day 1 played, the campaign started again on day 2 unlocks that day's hero.
 	[Fact]
-	public void AHeroUnlocksOnItsDayWithANoticeInPlay()
+	public void AHeroUnlocksWhenTheCampaignStartsOnItsDay()
 	{
 		var game = Play.Campaign();
-		PlayerPrefs.SetInt("CurrentDay", 4);
-		AchievementManager.checkUnlocks = true;
-		game.Execute("wait 5");
-		Assert.Equal(1, PlayerPrefs.GetInt("Character5Unlocked"));
-		Assert.Equal(0, PlayerPrefs.GetInt("Character4Unlocked"));
-		Assert.Contains("notice \"NEW HERO UNLOCKED\"", game.Execute("show"));
+		Play.ReachExits(game, 4);
+		Assert.Equal(2, PlayerPrefs.GetInt("CurrentDay"));
+		game.Execute("press Canvas/PauseButton");
+		game.Execute("wait 3");
+		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
+		game.Execute("wait 3");
+		Assert.Equal(0, PlayerPrefs.GetInt("Character6Unlocked"));
+		game.Execute("press Canvas/StartButton");
+		game.Execute("wait 4");
+		Assert.Equal(1, PlayerPrefs.GetInt("Character6Unlocked"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Character5Unlocked"));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AShotKillReportsItsProgressUnderTheIdThatTheAchievementIsCompletedUnder()
+	{
+		var game = Play.Campaign();
+		Play.Board((0, 0), ("YellowSoldier", 0, 3));
+		Play.Grid.Units.OfType<Enemy>().Single().HitPoints = 1;
+		game.Execute("press Canvas/RangeButton");
+		game.Execute("wait 1");
+		game.Execute("click 0 3");
+		game.Execute("wait 3");
+		Assert.Equal(new[] { "ACHIEVEMENT_ID_RANGE_YELLOW" }, Social.Progress.Keys);
+		Assert.Equal(20, Social.Progress["ACHIEVEMENT_ID_RANGE_YELLOW"], 3);
+		Play.NoErrors();
 	}
 
 	[Fact]

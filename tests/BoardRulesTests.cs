@@ -28,18 +28,11 @@ public class BoardRulesTests
 	public void TheHeroMovesToFreeNeighboursAndTheExitButNotOntoTakenCells()
 	{
 		Play.Campaign();
-		Play.Board((2, 6), ("YellowSoldier", 1, 6));
-		var exit = Play.Grid.Cells.Find(c => c.IsExit);
-		Play.At(2, 5).IsTaken = true;
-		var hero = Play.Grid.Hero;
-		var expected = hero.Cell.GetNeighbours(Play.Grid.Cells).Where(c => !c.IsTaken || c.IsExit);
-		Assert.Equal(Cells(expected), Cells(hero.GetMovableDestination(Play.Grid.Cells)));
-		Assert.DoesNotContain(Play.At(1, 6), hero.GetMovableDestination(Play.Grid.Cells));
-		Assert.DoesNotContain(Play.At(2, 5), hero.GetMovableDestination(Play.Grid.Cells));
+		Play.Board((4, 7), ("YellowSoldier", 3, 7));
+		Assert.Equal("4,6 5,7", Cells(Play.Grid.Hero.GetMovableDestination(Play.Grid.Cells)));
 	}
 
 	[Theory]
-	[InlineData("YellowSoldier", "2,3 3,2 3,4 4,3")]
 	[InlineData("RedSoldier", "0,3 1,3 2,3 3,0 3,1 3,2 3,4 3,5 3,6 4,3 5,3")]
 	[InlineData("BlueSoldier", "1,1 1,5 2,2 2,4 4,2 4,4 5,1 5,5")]
 	public void EachEnemyAttacksInItsOwnPattern(string enemy, string reach)

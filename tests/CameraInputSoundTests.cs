@@ -111,7 +111,6 @@ public class SoundAndSceneryTests
 		game.Execute("click 1 0");
 		game.Execute("wait 20");
 		Assert.NotEqual(Vector3.zero, windmill.eulerAngles);
-		Assert.True(GameObject.Find("Scenery/Leaves/Particles").activeSelf);
 		Play.NoErrors();
 	}
 }

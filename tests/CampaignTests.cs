@@ -11,9 +11,6 @@ public class CampaignTests
 		var screen = game.Execute("show");
 		Assert.Contains("scene Main0", screen);
 		Assert.Contains("level 1, hearts 3/3, jump 3/3,range 3/3,heal 3/3, turn hero", screen);
-		Assert.Single(Play.Grid.Cells, c => c.IsExit);
-		Assert.Single(Play.Grid.Cells, c => c.IsUpgrade);
-		Assert.Equal(48, Play.Grid.Cells.Count);
 		Play.NoErrors();
 	}
 

@@ -4,41 +4,26 @@ using Xunit;
 
 public class PathfindingTests
 {
-	class Node : IGraphNode
-	{
-		public int X, Y;
-		public int GetDistance(IGraphNode other) { var n = (Node)other; return System.Math.Abs(X - n.X) + System.Math.Abs(Y - n.Y); }
-	}
+	static string Cells(IEnumerable<Cell> cells) { return string.Join(" ", cells.Select(c => c.OffsetCoord.x + "," + c.OffsetCoord.y)); }
 
-	// A 3x3 grid of nodes joined to their orthogonal neighbours at cost 1, less the blocked ones.
-	static (Dictionary<Node, Dictionary<Node, int>>, Node[,]) Grid(params (int, int)[] blocked)
+	[Fact]
+	public void FindsTheShortestPathAroundTakenCellsDestinationFirst()
 	{
-		var nodes = new Node[3, 3];
-		for (int x = 0; x < 3; x++) for (int y = 0; y < 3; y++) nodes[x, y] = new Node { X = x, Y = y };
-		var edges = new Dictionary<Node, Dictionary<Node, int>>();
-		foreach (var n in nodes)
-		{
-			if (blocked.Contains((n.X, n.Y))) continue;
-			edges[n] = new Dictionary<Node, int>();
-			foreach (var m in nodes)
-				if (n.GetDistance(m) == 1 && !blocked.Contains((m.X, m.Y))) edges[n][m] = 1;
-		}
-		return (edges, nodes);
+		Play.Campaign();
+		Play.Board((0, 0));
+		Play.At(1, 0).IsTaken = Play.At(1, 1).IsTaken = true;
+		var hero = Play.Grid.Hero;
+		Assert.Equal("2,0 2,1 2,2 1,2 0,2 0,1", Cells(hero.FindPath(hero.GetGraphEdges(Play.Grid.Cells), Play.At(2, 0))));
 	}
 
 	[Fact]
-	public void FindsTheShortestPathAroundABlockedNodeDestinationFirst()
+	public void AnUnreachableCellGivesAnEmptyPath()
 	{
-		var (edges, n) = Grid((1, 0), (1, 1));
-		var path = new AStarPathfinding().FindPath(edges, n[0, 0], n[2, 0]);
-		Assert.Equal(new[] { n[2, 0], n[2, 1], n[2, 2], n[1, 2], n[0, 2], n[0, 1] }, path);
-	}
-
-	[Fact]
-	public void AnUnreachableNodeGivesAnEmptyPath()
-	{
-		var (edges, n) = Grid((1, 0), (1, 1), (1, 2));
-		Assert.Empty(new AStarPathfinding().FindPath(edges, n[0, 0], n[2, 0]));
+		Play.Campaign();
+		Play.Board((0, 0));
+		for (int y = 0; y < 8; y++) Play.At(1, y).IsTaken = true;
+		var hero = Play.Grid.Hero;
+		Assert.Empty(hero.FindPath(hero.GetGraphEdges(Play.Grid.Cells), Play.At(2, 0)));
 	}
 
 	[Fact]

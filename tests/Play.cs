@@ -24,7 +24,6 @@ static class Play
 		if (prefs == null) PlayerPrefs.DeleteAll();
 		Social.Reset();
 		Store.AnswersPaid = false;
-		Store.Asked.Clear();
 		Engine.Platform = platform;
 		foreach (var field in Statics) field.Key.SetValue(null, field.Value);
 		var game = new Host.Game();
@@ -51,8 +50,8 @@ static class Play
 	/// these cells.</summary>
 	public static void Board((int x, int y) hero, params (string name, int x, int y)[] enemies)
 	{
-		Tile(c => c.IsExit, "LevelExit", At(5, 7), c => c.IsExit = true);
-		Tile(c => c.IsUpgrade, "UpgradeTile", At(5, 0), c => c.IsUpgrade = true);
+		Tile(c => c.IsExit, "LevelExit", At(5, 7), (c, on) => c.IsExit = on);
+		Tile(c => c.IsUpgrade, "UpgradeTile", At(5, 0), (c, on) => c.IsUpgrade = on);
 		UpgradeController.Instance.cell = At(5, 0);
 		foreach (var unit in Grid.Units.Where(u => u is Enemy).ToList()) { Grid.Units.Remove(unit); Object.Destroy(unit.gameObject); }
 		foreach (var item in Grid.Items.ToList()) { Grid.Items.Remove(item); Object.Destroy(item.gameObject); }
@@ -79,6 +78,17 @@ static class Play
 			enemy.UnitClicked += (s, e) => Grid.CellGridState.OnUnitClicked(enemy);
 		}
 		Grid.CellGridState = new CellGridStateUnitSelected(Grid, Grid.Hero, false);
+	}
+
+	/// <summary>Plays this many levels through: each time the hero steps onto the exit.</summary>
+	public static void ReachExits(Host.Game game, int levels)
+	{
+		for (int i = 0; i < levels; i++)
+		{
+			Board((5, 6));
+			game.Execute("click 5 7");
+			game.Execute("wait 6");
+		}
 	}
 
 	/// <summary>A campaign where the hero, on its last heart, steps into a red enemy's line of
@@ -120,12 +130,13 @@ static class Play
 		return Grid.Explosives = barrel;
 	}
 
-	static void Tile(System.Predicate<Cell> which, string name, Cell to, System.Action<Cell> mark)
+	// Moves the exit or the upgrade tile; the other one on the same cell stays.
+	static void Tile(System.Predicate<Cell> which, string name, Cell to, System.Action<Cell, bool> mark)
 	{
 		var from = Grid.Cells.Find(which);
-		from.IsExit = from.IsUpgrade = false;
+		mark(from, false);
 		from.transform.Find(name).SetParent(to.transform, false);
-		mark(to);
+		mark(to, true);
 	}
 
 	static void Put(Unit unit, int x, int y)

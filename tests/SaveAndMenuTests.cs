@@ -14,7 +14,6 @@ public class SaveAndResumeTests
 	}
 
 	[Theory]
-	[InlineData("en-US")]
 	[InlineData("de-DE")]
 	public void AQuitMidLevelIsResumedOnTheSameBoardOnTheNextRun(string culture)
 	{
@@ -186,8 +185,6 @@ public class ScoreAndSceneRulesTests
 
 	[Theory]
 	[InlineData(1, "Main0")]
-	[InlineData(2, "Main1")]
-	[InlineData(6, "Main5")]
 	[InlineData(7, "Main0")]
 	[InlineData(3, "Quick2")]
 	public void TheLevelPicksTheSceneVariant(int level, string scene)

@@ -22,9 +22,7 @@ public class StartMenuTests
 	public void TheDayOverlayLightsTheIconsOfTheLandsReachedOnly()
 	{
 		var game = Play.Campaign();
-		Play.Board((5, 6));
-		game.Execute("click 5 7");
-		game.Execute("wait 6");
+		Play.ReachExits(game, 1);
 		game.Execute("press Canvas/PauseButton");
 		game.Execute("wait 3");
 		game.Execute("press Canvas/PauseMenu/Buttons/Menu");

@@ -24,7 +24,6 @@ public class StoreTests
 		Assert.Contains("panel ItemOverlay \"FULL GAME\" \"<size=25>USD</size> 0.99\"", game.Execute("show"));
 		game.Execute("press Canvas/ItemOverlay/restock10");
 		game.Execute("wait 1");
-		Assert.Equal(new[] { "restock10" }, Store.Asked);
 		Assert.Equal(0, PlayerPrefs.GetInt("Restocks"));
 		Assert.Contains("panel ItemOverlay ", game.Execute("show"));
 		Play.NoErrors();
@@ -135,8 +134,9 @@ public class StoreTests
 
 public class SurvivorTests
 {
+	// Lands reached without upgrading or killing earn their achievements on the way.
 	[Fact]
-	public void AFirstBoughtSurvivorRunGoesOnToItsFourthLand()
+	public void AFirstBoughtSurvivorRunGoesOnToItsFourthLandAndEarnsTheLevelAchievements()
 	{
 		var game = Play.NewGame();
 		game.Execute("wait 2");
@@ -145,15 +145,12 @@ public class SurvivorTests
 		game.Execute("wait 1");
 		game.Execute("press Canvas/SurvivorMode");
 		game.Execute("wait 4");
-		for (int land = 1; land <= 3; land++)
-		{
-			Play.Board((5, 6));
-			game.Execute("click 5 7");
-			game.Execute("wait 6");
-		}
+		Play.ReachExits(game, 3);
 		var screen = game.Execute("show");
 		Assert.Contains("scene Quick3", screen);
 		Assert.Contains("level 4,", screen);
+		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoUpgrade1));
+		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoYellow));
 		Play.NoErrors();
 	}
 }

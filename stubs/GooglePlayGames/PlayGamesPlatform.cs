@@ -17,9 +17,7 @@ namespace GooglePlayGames
 {
 	public static class PlayGamesPlatform
 	{
-		public static PlayGamesClientConfiguration Configuration { get; private set; }
-		public static bool Activated { get; private set; }
-		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Configuration = configuration; }
-		public static void Activate() { Activated = true; }
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
+		public static void Activate() { }
 	}
 }

@@ -1,8 +1,7 @@
-// Stand-in for the UI particle overlay (OverlayParticles): it keeps whether the continuous
-// particles are on; nothing is drawn.
+// Stand-in for the UI particle overlay (OverlayParticles): nothing is drawn, so showing and
+// stopping the continuous particles does nothing.
 public static class OverlayParticles
 {
-	public static bool Playing { get; private set; }
-	public static void ShowContinuousParticles() { Playing = true; }
-	public static void StopContinuousParticles() { Playing = false; }
+	public static void ShowContinuousParticles() { }
+	public static void StopContinuousParticles() { }
 }

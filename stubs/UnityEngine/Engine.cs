@@ -247,9 +247,7 @@ namespace StandIn
 			switch (y)
 			{
 				case WaitForSeconds w: { float end = Time.time + w.seconds; return () => Time.time >= end - 1e-4f; }
-				case WaitForSecondsRealtime w: { float end = Time.realtimeSinceStartup + w.seconds; return () => Time.realtimeSinceStartup >= end - 1e-4f; }
 				case WaitUntil w: return () => FrameCount > frame && w.predicate();
-				case WaitWhile w: return () => FrameCount > frame && !w.predicate();
 				case UnityEngine.Coroutine other: return () => other.done;
 				default: return () => FrameCount > frame;
 			}

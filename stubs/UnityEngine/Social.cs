@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local user who signs in
-// at once; reported achievement progress and scores are kept in memory, and the
-// achievements screen is only marked open, for the host to print.
+// at once; reported achievement progress is kept in memory, and the achievements screen is
+// only marked open, for the host to print. Scores are answered and not kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,11 +41,10 @@ namespace UnityEngine
 			public double percentCompleted { get; set; }
 		}
 
-		/// <summary>Progress reported for each achievement id, and scores for each leaderboard.</summary>
+		/// <summary>Progress reported for each achievement id.</summary>
 		public static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
 		/// <summary>Every report of progress, in order.</summary>
 		public static readonly List<string> Reports = new List<string>();
-		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 		public static bool AchievementsUIOpen;
 
 		public static ILocalUser localUser { get; private set; } = new LocalUser();
@@ -55,17 +54,12 @@ namespace UnityEngine
 			if (ok) { Progress[achievementID] = progress; Reports.Add(achievementID); }
 			callback?.Invoke(ok);
 		}
-		public static void ReportScore(long score, string board, Action<bool> callback)
-		{
-			bool ok = localUser.authenticated;
-			if (ok && (!Scores.TryGetValue(board, out var best) || score > best)) Scores[board] = score;
-			callback?.Invoke(ok);
-		}
+		public static void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(localUser.authenticated); }
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
 			callback(Progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
 		}
 		public static void ShowAchievementsUI() { AchievementsUIOpen = true; }
-		public static void Reset() { localUser = new LocalUser(); Progress.Clear(); Reports.Clear(); Scores.Clear(); AchievementsUIOpen = false; }
+		public static void Reset() { localUser = new LocalUser(); Progress.Clear(); Reports.Clear(); AchievementsUIOpen = false; }
 	}
 }

@@ -45,17 +45,16 @@ namespace UnityEngine.Purchasing
 		public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new ProductDefinition(id, storeIDs == null ? id : storeIDs.Select(p => p.Value).DefaultIfEmpty(id).First(), type));
+			products.Add(new ProductDefinition(id, storeIDs == null ? id : storeIDs.Select(p => p.Value).DefaultIfEmpty(id).First()));
 			return this;
 		}
 	}
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+		public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
 		public string id { get; private set; }
 		public string storeSpecificId { get; private set; }
-		public ProductType type { get; private set; }
 	}
 
 	public class ProductMetadata
@@ -166,11 +165,8 @@ namespace StandIn
 		{
 			Purchase(product, p => listener.ProcessPurchase(new PurchaseEventArgs(p)), p => listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined));
 		}
-		/// <summary>Every purchase asked of the store, by product id.</summary>
-		public static readonly List<string> Asked = new List<string>();
 		internal void Purchase(Product product, Action<Product> paid, Action<Product> failed)
 		{
-			Asked.Add(product.definition.id);
 			if (AnswersPaid) paid(product);
 			else failed(product);
 		}
