@@ -205,17 +205,18 @@ namespace Host
 		static void Upgrade(string path, string label, global::Upgrades.Abilities ability, global::Upgrades.Upgrade method, int value, int max, bool advanced)
 		{
 			// Every upgrade waits out of sight until the menu flies it in.
-			var button = Button("Canvas/Upgrades/" + path, label, null);
+			path = "Canvas/Upgrades/" + path;
+			var button = Button(path, label, null);
 			button.transform.localPosition = new Vector3(0, -500);
 			if (method == global::Upgrades.Upgrade.Restock)
 			{
 				// A refill shows Icon, Text and Text1 while the ability can take it, Icon2, Text2 and
 				// Text3 while it is full.
-				Image("Canvas/Upgrades/" + path + "/Icon");
-				Text("Canvas/Upgrades/" + path + "/Text1", "REFILL");
-				Image("Canvas/Upgrades/" + path + "/Icon2", false);
-				Text("Canvas/Upgrades/" + path + "/Text2", ability + " is full", false);
-				Text("Canvas/Upgrades/" + path + "/Text3", "NOT AVAILABLE", false);
+				Image(path + "/Icon");
+				Text(path + "/Text1", "REFILL");
+				Image(path + "/Icon2", false);
+				Text(path + "/Text2", ability + " is full", false);
+				Text(path + "/Text3", "NOT AVAILABLE", false);
 			}
 			var upgrade = button.gameObject.Add<global::Upgrades>(u => { u.Ability = ability; u.Method = method; u.UpgradeValue = value; u.Max = max; u.advancedUpgrade = advanced; });
 			button.onClick.AddListener(() => { upgrade.UseUpgrade(); UpgradeController.Instance.Close(); });

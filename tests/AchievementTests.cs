@@ -30,10 +30,7 @@ public class AchievementTests
 	public void TheListTicksEarnedAchievementsAndTheGameCenterButtonShowsTheReportedOnes()
 	{
 		var game = DoubleKill();
-		game.Execute("press Canvas/PauseButton");
-		game.Execute("wait 3");
-		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
-		game.Execute("wait 2");
+		Play.BackToMenu(game);
 		game.Execute("press Canvas/AchievementsButton");
 		game.Execute("wait 3");
 		var screen = game.Execute("show");
@@ -92,10 +89,7 @@ public class AchievementRulesTests
 		var game = Play.Campaign();
 		Play.ReachExits(game, 4);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurrentDay"));
-		game.Execute("press Canvas/PauseButton");
-		game.Execute("wait 3");
-		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
-		game.Execute("wait 3");
+		Play.BackToMenu(game);
 		Assert.Equal(0, PlayerPrefs.GetInt("Character6Unlocked"));
 		game.Execute("press Canvas/StartButton");
 		game.Execute("wait 4");

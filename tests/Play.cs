@@ -91,6 +91,15 @@ static class Play
 		}
 	}
 
+	/// <summary>Pauses and goes back to the start menu, which saves the run.</summary>
+	public static void BackToMenu(Host.Game game)
+	{
+		game.Execute("press Canvas/PauseButton");
+		game.Execute("wait 3");
+		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
+		game.Execute("wait 3");
+	}
+
 	/// <summary>A campaign where the hero, on its last heart, steps into a red enemy's line of
 	/// fire and is shot dead on the enemies' turn.</summary>
 	public static Host.Game ShotDead(int freeRevives = 0, int revives = 0)

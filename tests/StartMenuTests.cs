@@ -23,10 +23,7 @@ public class StartMenuTests
 	{
 		var game = Play.Campaign();
 		Play.ReachExits(game, 1);
-		game.Execute("press Canvas/PauseButton");
-		game.Execute("wait 3");
-		game.Execute("press Canvas/PauseMenu/Buttons/Menu");
-		game.Execute("wait 3");
+		Play.BackToMenu(game);
 		game.Execute("press Canvas/StartButton");
 		var marker = Object.FindObjectOfType<MoveMarker>();
 		Assert.True(marker.p1.transform.GetChild(0).gameObject.activeSelf);
