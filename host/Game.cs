@@ -13,8 +13,9 @@ namespace Host
 	{
 		public static readonly string[] BuildList =
 		{
-			"_StartMenu", "CharacterSelecter", "Tutorial", "Tutorial1", "Tutorial2", "Tutorial3",
-			"Main0", "Main1", "Main2", "Main3", "Main4", "Main5",
+			// A saved run that fails to load restarts at build index 1, the campaign's first level.
+			"_StartMenu", "Main0", "Main1", "Main2", "Main3", "Main4", "Main5",
+			"CharacterSelecter", "Tutorial", "Tutorial1", "Tutorial2", "Tutorial3",
 			"Quick0", "Quick1", "Quick2", "Quick3", "Quick4", "Quick5",
 		};
 

@@ -137,7 +137,7 @@ namespace Host
 			Piece("Water").Add<SimpleWave>();
 			Piece("Ripples").Add<SimpleWave2>();
 			Piece("Boat").Add<Buoyancy>();
-			Piece("Star").Add<FallingStar>(f => { f.target = Piece("Sky").transform; f.speed = 1; });
+			Piece("Star").Also(t => t.transform.localPosition = Vector3.up).Add<FallingStar>(f => { f.target = Piece("Sky").transform; f.speed = 1; });
 			Piece("Campfire").Add<Fire>();
 			Piece("Stones", typeof(SpriteRenderer)).Add<GlowStones>();
 			var materials = Enumerable.Range(0, 6).Select(i => new Material { name = "Land" + i }).ToArray();

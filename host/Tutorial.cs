@@ -51,7 +51,10 @@ namespace Host
 				icon.gameObject.Add<ImageFader>(f => f.wait = 0.25f);
 			}
 			Make("InstructionManager").Add<InstructionManager>();
-			Image("Canvas/MoveArrow").gameObject.Add<MoveArrow>();
+			// The arrow to the exit is clear until the last step fades it in.
+			var arrow = Image("Canvas/MoveArrow");
+			arrow.color = Clear;
+			arrow.gameObject.Add<MoveArrow>();
 			// The attack tile of step 2 pulses once the step asks for it.
 			var tile = Make("HighlightTile");
 			tile.transform.position = new Vector3(3 * 0.1568f, 2 * 0.1568f);

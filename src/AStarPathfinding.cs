@@ -38,8 +38,8 @@ class AStarPathfinding: IPathfinding
 
         }
         List<T> path = new List<T>();
-        // If the destination was never reached, the result is an empty list.
-        if (!parents.ContainsKey(destinationNode)) return path;
+        // If the destination was never reached, or is the origin itself, the result is an empty list.
+        if (!parents.ContainsKey(destinationNode) || destinationNode.Equals(originNode)) return path;
         // The path runs from the destination back and leaves out the origin. For A to B to C it is
         // [C, B].
         path.Add(destinationNode);

@@ -370,8 +370,8 @@ public class AchievementManager : MonoBehaviour
 
     public void ReachWithoutKillingColor()
     {
-		// Only Quick mode is checked here, though the messages name Campaign mode.
-		if (CellGrid.Instance.GameMode.Equals (CellGrid.GameModes.Quick)) {
+		// These are Campaign-mode goals, as their messages say.
+		if (CellGrid.Instance.GameMode.Equals (CellGrid.GameModes.Main)) {
 			// bool.Parse throws if the tracker was never set or holds anything other than True or
 			// False, so ResetTrackReachWithoutKillingColor must run first.
 			if (DataManager.GetCurrentLevel ().Equals (ReachWithoutKillingYellow) && (!bool.Parse (DataManager.GetString (Trackers.noyellow))) && DoesNotHaveAchievement (DataManager.Achievements.NoYellow)) {

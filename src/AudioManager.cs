@@ -55,8 +55,8 @@ public class AudioManager : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // The first instance survives scene loads; any later copy destroys its own GameObject,
-        // though the rest of Awake still runs for it this frame.
+        // The first instance survives scene loads; any later copy destroys its own GameObject
+        // and adds no click listeners of its own.
         if (Instance == null)
         {
             DontDestroyOnLoad(gameObject);
@@ -65,6 +65,7 @@ public class AudioManager : MonoBehaviour
         else if (Instance != null)
         {
             Destroy(gameObject);
+            return;
         }
 
         // Removing before adding keeps each button at exactly one click listener, so the sound
@@ -101,14 +102,14 @@ public class AudioManager : MonoBehaviour
             button.onClick.AddListener(PlayButtonSound);
         }
 
-        // A coroutine started while the source is still playing finds isPlaying true and exits at
-        // once, so a running loop is not doubled.
-        if (background != null)
+        // A source that is still playing keeps its running loop and the handle to it, so a loop is
+        // not doubled and StopAmbientNoices still reaches it.
+        if (background != null && !background.isPlaying)
         {
             AmbientNoices = StartCoroutine(PlayAmbientNoices(background, AmbientSounds, true));
         }
 
-        if (wind != null)
+        if (wind != null && !wind.isPlaying)
         {
             WindNoices = StartCoroutine(PlayWindNoices(wind, WindSounds, true));
         }
@@ -147,8 +148,8 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays every clip once in a shuffled order and repeats that same order while loop is true;
-    /// with loop true the tail after the do-while is never reached.
+    /// Plays every clip once in a shuffled order and repeats that same order while loop is true
+    /// and there are clips; with loop true and clips the tail after the do-while is never reached.
     /// </summary>
     public static IEnumerator PlayAmbientNoices(AudioSource target, List<AudioClip> sounds, bool loop)
     {
@@ -160,7 +161,7 @@ public class AudioManager : MonoBehaviour
 
             List<int> playList = new List<int>();
             // Draws indexes until each of 0..Count-1 appears exactly once; an empty list gives an
-            // empty order, and with loop true the do-while then never yields.
+            // empty order, which plays once and ends.
             for (int i = 0; i < sounds.Count; i++)
             {
                 int random = Random.Range(0, sounds.Count);
@@ -182,7 +183,7 @@ public class AudioManager : MonoBehaviour
                     yield return new WaitForSeconds(sounds[playList[i]].length);
                 }
             }
-            while (loop);
+            while (loop && sounds.Count > 0);
 
             ActiveAudioSources.Remove(target);
         }
@@ -219,7 +220,7 @@ public class AudioManager : MonoBehaviour
                     yield return new WaitForSeconds(sounds[playList[i]].length);
                 }
             }
-            while (loop);
+            while (loop && sounds.Count > 0);
 
             ActiveAudioSources.Remove(target);
         }

@@ -655,6 +655,8 @@ public class ButtonFunctions : MonoBehaviour {
 		EnemyCollider.disableCol = true;
 
 		int level = PlayerPrefs.GetInt (CellGrid.GameModes.Main.ToString () + DataManager.SaveData.level.GetType ().ToString () + DataManager.SaveData.level.ToString ());
+		// A new campaign has no saved level: its colour trackers start reset, as ReachWithoutKillingColor needs.
+		if (level == 0) AchievementManager.ResetTrackReachWithoutKillingColor ();
 		// A missing saved level counts as level 1.
 		level = level != 0 ? level : 1;
 
@@ -736,8 +738,6 @@ public class ButtonFunctions : MonoBehaviour {
 		Days.SetActive (false);
 
 		int level = PlayerPrefs.GetInt (CellGrid.GameModes.Quick.ToString () + DataManager.SaveData.level.GetType ().ToString () + DataManager.SaveData.level.ToString ());
-		// A new run has no saved level: its colour trackers start reset, as ReachWithoutKillingColor needs.
-		if (level == 0) AchievementManager.ResetTrackReachWithoutKillingColor ();
 		level = level != 0 ? level : 1;
 		// As in LevelDarkenMain, tmp is level − 1, so sceneToLoad is (level − 1) % 6. Level 1
 		// shows Day2, level 5 shows Night3 and level 6 shows Day1.

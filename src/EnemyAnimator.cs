@@ -112,10 +112,11 @@ public class EnemyAnimator : UnitAnimator
 
         for (int i = 0; i < enemies.Count; i++)
 		{
-            // Snaps to the exact target angle at the end, undoing the +360 shift.
+            // Snaps to the exact target angle at the end, undoing the +360 shift. An enemy without a
+            // target cell keeps its rotation.
             if (changedTar[i])
                 enemies[i].Animator.MoveDirection.transform.rotation = Quaternion.Euler(0, 0, angleDeg[i] - 360);
-            else
+            else if (targetCells[i] != null)
                 enemies[i].Animator.MoveDirection.transform.rotation = Quaternion.Euler(0, 0, angleDeg[i]);
 
             enemies[i].Animator.MoveDirection.Rotating = false;

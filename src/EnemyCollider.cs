@@ -3,11 +3,12 @@ using UnityEngine;
 public class EnemyCollider : MonoBehaviour
 {
     /// <summary>
-    /// Static one-shot requests: every instance applies them on its next Update, then the first to
-    /// run clears the flag.
+    /// Static one-shot requests: every instance applies them on its next Update, and LateUpdate
+    /// clears a flag once the Updates of that frame have applied it.
     /// </summary>
     public static bool enableCol = false;
     public static bool disableCol;
+    private static bool enableApplied, disableApplied;
     public Collider col;
 
     // Start is called before the first frame update
@@ -23,12 +24,18 @@ public class EnemyCollider : MonoBehaviour
     {
         if(enableCol){
             col.enabled = true;
-            enableCol = false;
+            enableApplied = true;
         }
         // If both flags are set in one frame, disable runs second and the collider ends up off.
         if(disableCol){
             col.enabled = false;
-            disableCol = false;
+            disableApplied = true;
         }
+    }
+
+    void LateUpdate()
+    {
+        if(enableApplied) enableCol = enableApplied = false;
+        if(disableApplied) disableCol = disableApplied = false;
     }
 }

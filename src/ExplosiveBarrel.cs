@@ -15,8 +15,8 @@ public class ExplosiveBarrel : MonoBehaviour
     private bool poofing;
     public bool Selected;
     /// <summary>
-    /// Static flag set from outside; the next Update of each barrel explodes it, and the first to
-    /// run clears the flag.
+    /// Static flag set from outside; the next barrel to update explodes and clears the flag. A board
+    /// holds one barrel, the one CellGrid.Explosives names.
     /// </summary>
     public static bool tutExplosion = false;
 

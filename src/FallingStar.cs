@@ -7,10 +7,9 @@ public class FallingStar : MonoBehaviour
     public Transform target;
     public float speed;
     /// <summary>
-    /// Static: once any star reaches its target, every FallingStar stops moving, including ones
-    /// that have not landed.
+    /// Set once this star reaches its target; each star and each scene load starts unfallen.
     /// </summary>
-    private static bool fallen = false;
+    private bool fallen = false;
     private bool fall;
     public float wait = 1;
 

@@ -53,13 +53,10 @@ public class GameCenter : MonoBehaviour
           .Build();
 
         // The Play Games platform replaces Social's default only after Activate, so a second
-        // sign-in follows it.
+        // sign-in follows it; once signed in, the achievements are loaded and reported.
         PlayGamesPlatform.InitializeInstance(config);
         PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate((bool success) =>
-        {
-            return;
-        });
+        Social.localUser.Authenticate(ProcessAuthentication);
     }
 
     /// <summary>
@@ -114,7 +111,7 @@ public class GameCenter : MonoBehaviour
 
     /// <summary>
     /// Achievement i is mapped to DataManager.Achievements member i, so the loaded order must match
-    /// that enum. bool.Parse throws on stored values other than "True" or "False".
+    /// that enum. It counts as complete once earned, as AchievementManager stores it.
     /// </summary>
     private void ProcessLoadedAchievements(IAchievement[] achievements)
     {
@@ -128,7 +125,7 @@ public class GameCenter : MonoBehaviour
 
             for (int i = 0; i < achievements.Length; i++)
             {
-                achievements[i].percentCompleted = bool.Parse(DataManager.GetString((DataManager.Achievements)i)) == true ? 100f : 0f;
+                achievements[i].percentCompleted = !AchievementManager.DoesNotHaveAchievement((DataManager.Achievements)i) ? 100f : 0f;
                 
 
                 Social.ReportProgress("grp.IW" + achievements[i].id, achievements[i].percentCompleted, (bool result) => {

@@ -47,6 +47,7 @@ public class KillStacks : MonoBehaviour {
                 break;
         }
         Vector2 target = new Vector2(targetX, targetY);
+        Vector3 startScale = item.localScale;
         float totalDistance = Vector2.Distance(item.localPosition, target);
         // The loop relies on MoveTowards landing exactly on the target, and it exits once x and y
         // match.
@@ -68,7 +69,8 @@ public class KillStacks : MonoBehaviour {
 
                 if (item.name == "Shield")
             {
-                    item.localScale = Vector3.Lerp(item.localScale * 1.05f, item.localScale, Time.deltaTime * 10);
+                    // The shield swells towards 1.05 times the scale it started the move with.
+                    item.localScale = Vector3.Lerp(item.localScale, startScale * 1.05f, Time.deltaTime * 10);
                     GameObject shieldBase = item.transform.Find("ShieldBase").gameObject;
                     shieldBase.SetActive(false);
             }

@@ -59,6 +59,10 @@ public class LoadManager : MonoBehaviour {
     public void Load() {
         Loading = true;
         LoadWorld();                                                    //Load the world
+        // A world that failed to load has restarted the save; nothing more is loaded into it, and
+        // Loading stays set.
+        if (!succesfull)
+            return;
         // This runs before LoadHero, so the hero prefab chosen in LoadHero has not been added to
         // _unitPrefabs yet. Kill tallies can only use prefabs from the serialized list.
         LoadKilledEnemies();                                            //Load the number of enemies that are killed;
@@ -281,8 +285,8 @@ public class LoadManager : MonoBehaviour {
         KillStacks killsStack = kills.GetComponent<KillStacks>();
         // Names are separated by '|'. An empty save still yields one empty entry.
         List<string> units = DataManager.GetString(DataManager.SaveData.enemiesKilled).Split('|' ).ToList();    //The killed enemies are saved as: <name>|<name>|<name>
-        // The count is taken before the empty-save check.
-        kills.gameObject.GetComponent<KillStacks>().KillCount = units.Count();
+        // The empty entry of an empty save is not counted.
+        kills.gameObject.GetComponent<KillStacks>().KillCount = units.Count(u => !string.IsNullOrEmpty(u));
         if (!units.Count.Equals(1) || !string.IsNullOrEmpty(units[0])) {                                      //Put the killed enemy on the kills platform in order and for each enemy 
             for (int i = 0; i < units.Count(); i++) {
                 // The kill tallies reuse unit prefabs for their looks. The Unit component and the
@@ -318,9 +322,9 @@ public class LoadManager : MonoBehaviour {
     private void LoadDestroyedShields() {
         Transform kills = GameObject.Find("DestroyedShields").transform;
         KillStacks killsStack = kills.GetComponent<KillStacks>();
-        // Only the number of entries is used. Their contents are never read.
+        // Only the number of entries is used. Their contents are never read; an empty save has none.
         string[] shields = DataManager.GetString(DataManager.SaveData.shieldsDestroyed).Split('|');       //Each destroyed shield is saved as: <number>|<number>|<number>
-        kills.gameObject.GetComponent<KillStacks>().KillCount = shields.Count(); 
+        kills.gameObject.GetComponent<KillStacks>().KillCount = shields.Count(u => !string.IsNullOrEmpty(u)); 
         if (!shields.Length.Equals(1) || !string.IsNullOrEmpty(shields[0])) {                           //Set each shields in the order of the platform
             for (int i = 0; i < shields.Count(); i++) {
                 GameObject temp = Instantiate<GameObject>(_shieldPrefab);                               //Instantiate the GameObject

@@ -30,6 +30,8 @@ public class MoveArrow : MonoBehaviour
 
 	private IEnumerator Wait()
 	{
+		// The arrow waits for the step that shows it, then 3 s more before it fades in.
+		yield return new WaitUntil(() => showArrow);
 		if (showArrow)
 		{
 			yield return new WaitForSeconds(3f);
@@ -49,5 +51,6 @@ public class MoveArrow : MonoBehaviour
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1f);
 	}
 }

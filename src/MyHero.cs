@@ -1299,8 +1299,7 @@ public class MyHero : Unit
     /// <returns>Ability being tracked</returns>
     public Ability FindAbility2(string name)
     {
-        // The string is compared with Ability objects.
-        return _abilities.Find(a => a.Equals(name));
+        return _abilities.Find(a => a.Name.Equals(name));
     }
 
     /// <summary>

@@ -224,30 +224,35 @@ public class SaveManager : MonoBehaviour
             // Rewrites the tile the unit left, setting its taken flag to whether the unit still
             // stands on it.
             tempBoard2 = tempBoard2.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.Equals(unit.CellPre).ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
+            Item cellItem = CellGrid.Instance.Items.Find(j => j.Cell.OffsetCoord.Equals(unit.Cell.OffsetCoord));
+            string position = 0 + "," + 0;
+            if (cellItem != null)
+                position = cellItem.prePos.x + "," + cellItem.prePos.y;
+
             // Marks the destination tile as taken.
-            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
+            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
             if (unit.PlayerNumber != 0)
             {
                 string tempOffsetCoord = DataManager.GetString(DataManager.EnemyData.offsetCoord);
                 string tempPosition = DataManager.GetString(DataManager.EnemyData.position);
 
-                // Enemy positions are found by substring, e.g. "2,3" is also inside "12,3", so the
-                // first textual match in the list is the one replaced.
-                bool flag1 = tempOffsetCoord.Contains(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y);
+                // Enemy positions are whole entries of the '|' lists, so only the entry equal to the
+                // old one is replaced, not the same text inside another entry.
+                bool flag1 = tempOffsetCoord.Split('|').Contains(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y);
 
                 if (flag1)
                 {
-                    tempOffsetCoord = tempOffsetCoord.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y, unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y);
+                    tempOffsetCoord = string.Join("|", tempOffsetCoord.Split('|').Select(c => c.Equals(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y) ? unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y : c));
                     DataManager.SetValue(DataManager.EnemyData.offsetCoord, tempOffsetCoord);
 
                     Debug.Log(unit.name + " OffsetCoords: " + tempOffsetCoord);
                 }
 
-                bool flag2 = tempPosition.Contains(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y);
+                bool flag2 = tempPosition.Split('|').Contains(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y);
 
                 if (flag2)
                 {
-                    tempPosition = tempPosition.Replace(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y, unit.Cell.transform.position.x + "," + unit.Cell.transform.position.y);
+                    tempPosition = string.Join("|", tempPosition.Split('|').Select(p => p.Equals(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y) ? unit.Cell.transform.position.x + "," + unit.Cell.transform.position.y : p));
                     DataManager.SetValue(DataManager.EnemyData.position, tempPosition);
 
                     Debug.Log(unit.name + " Positions: " + tempPosition);
@@ -269,7 +274,7 @@ public class SaveManager : MonoBehaviour
             {
                 Item temp = CellGrid.Instance.Items[i];
 
-                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
+                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
 
                 // Items whose cell now holds "None" have been picked up and their objects are
                 // destroyed.
@@ -308,8 +313,14 @@ public class SaveManager : MonoBehaviour
             if (tempItem != null)
                 prePosition = tempItem.prePos.x + "," + tempItem.prePos.y;
 
-            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + "False" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
-            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + prePosition + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
+            // The vacated tile is saved free and the unit's current tile taken.
+            Item cellItem = CellGrid.Instance.Items.Find(j => j.Cell.OffsetCoord.Equals(unit.Cell.OffsetCoord));
+            string position = 0 + "," + 0;
+            if (cellItem != null)
+                position = cellItem.prePos.x + "," + cellItem.prePos.y;
+
+            tempBoard2 = tempBoard2.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "False" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
+            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
 
             unit.CellPre.IsTaken = false;
             unit.Cell.IsTaken = true;
@@ -321,7 +332,7 @@ public class SaveManager : MonoBehaviour
             {
                 Item temp = CellGrid.Instance.Items[i];
 
-                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
+                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
 
                 if (temp.Cell.Item.Equals("None"))
                 {

@@ -98,6 +98,18 @@ public class AchievementRulesTests
 		Play.NoErrors();
 	}
 
+	// The colour goals are Campaign-mode goals: a first campaign reaching level 4 with no kills earns them.
+	[Fact]
+	public void ACampaignReachedWithoutKillingAColourEarnsItsAchievement()
+	{
+		var game = Play.Campaign();
+		Play.ReachExits(game, 3);
+		Assert.Contains("level 4,", game.Execute("show"));
+		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoYellow));
+		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoRed));
+		Play.NoErrors();
+	}
+
 	[Fact]
 	public void AShotKillReportsItsProgressUnderTheIdThatTheAchievementIsCompletedUnder()
 	{

@@ -111,6 +111,11 @@ public class SoundAndSceneryTests
 		game.Execute("click 1 0");
 		game.Execute("wait 20");
 		Assert.NotEqual(Vector3.zero, windmill.eulerAngles);
+		// The falling star lands on every level.
+		Assert.Equal(Vector3.zero, GameObject.Find("Scenery/Star").transform.position);
+		Play.ReachExits(game, 1);
+		game.Execute("wait 3");
+		Assert.Equal(Vector3.zero, GameObject.Find("Scenery/Star").transform.position);
 		Play.NoErrors();
 	}
 }

@@ -24,6 +24,8 @@ public class CampaignTests
 		game.Execute("wait 3");
 		Assert.Equal(1, enemy.HitPoints);
 		Assert.True(enemy.Stunned);
+		// The broken shield swells only a little on its way into the stack.
+		Assert.InRange(GameObject.Find("DestroyedShields").transform.GetChild(0).localScale.x, 1f, 1.05f);
 		game.Execute("click 1 3");
 		game.Execute("wait 3");
 		game.Execute("click 1 4");
@@ -57,11 +59,16 @@ public class EnemyTurnTests
 	public void AnEnemyOutOfReachStepsTowardsTheHero()
 	{
 		var game = Play.Campaign();
-		Play.Board((0, 0), ("YellowSoldier", 4, 6));
+		Play.Board((0, 0), ("YellowSoldier", 4, 6), ("YellowSoldier", 0, 7));
+		// The second enemy is boxed in: it has no move and keeps the way it faces.
+		Play.At(0, 6).IsTaken = Play.At(1, 7).IsTaken = true;
+		var boxed = ((Enemy)Play.Grid.Units.Find(u => u.Cell == Play.At(0, 7))).Animator.MoveDirection.transform;
+		boxed.rotation = Quaternion.Euler(0, 0, 90);
 		game.Execute("click 1 0");
 		game.Execute("wait 4");
-		var enemy = Play.Grid.Units.Find(u => u is Enemy);
+		var enemy = Play.Grid.Units.Find(u => u is Enemy && u.Cell != Play.At(0, 7));
 		Assert.Equal(1, Vector2.Distance(enemy.Cell.OffsetCoord, new Vector2(4, 6)));
+		Assert.Equal(90, boxed.eulerAngles.z, 1);
 		Assert.True(enemy.Cell.GetDistance(Play.At(1, 0)) < 9);
 		Assert.Equal(3, Play.Grid.Hero.HitPoints);
 		Assert.Contains("turn hero", game.Execute("show"));

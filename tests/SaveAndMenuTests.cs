@@ -57,6 +57,24 @@ public class SaveAndResumeTests
 	}
 }
 
+public class SaveRulesTests
+{
+	// A saved world that cannot be read is dropped: its error is logged and a fresh level starts.
+	[Fact]
+	public void AnUnreadableSavedWorldStartsAFreshLevel()
+	{
+		var game = Play.Campaign();
+		Play.BackToMenu(game);
+		PlayerPrefs.SetString("MainDataManager+SaveDataworld", "0,0,None");
+		game.Execute("press Canvas/StartButton");
+		game.Execute("wait 6");
+		var screen = game.Execute("show");
+		Assert.Contains("level 1, hearts 3/3, jump 3/3,range 3/3,heal 3/3, turn hero", screen);
+		Assert.Single(Play.Grid.Units.OfType<MyHero>());
+		Assert.Single(StandIn.Engine.Errors);
+	}
+}
+
 public class MenuTests
 {
 	[Fact]
@@ -88,6 +106,11 @@ public class MenuTests
 		Assert.Contains("scene _StartMenu", screen);
 		Assert.Contains("\"CONTINUE\"", screen);
 		Assert.Equal("True", PlayerPrefs.GetString("MainDataManager+SaveDataload"));
+		// Resumed with nothing killed and no shield broken, both stacks count none.
+		game.Execute("press Canvas/StartButton");
+		game.Execute("wait 4");
+		Assert.Equal(0, GameObject.Find("KilledEnemies").GetComponent<KillStacks>().KillCount);
+		Assert.Equal(0, GameObject.Find("DestroyedShields").GetComponent<KillStacks>().KillCount);
 		Play.NoErrors();
 	}
 

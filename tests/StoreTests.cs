@@ -150,7 +150,7 @@ public class SurvivorTests
 		Assert.Contains("scene Quick3", screen);
 		Assert.Contains("level 4,", screen);
 		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoUpgrade1));
-		Assert.False(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoYellow));
+		Assert.True(AchievementManager.DoesNotHaveAchievement(DataManager.Achievements.NoYellow));
 		Play.NoErrors();
 	}
 }

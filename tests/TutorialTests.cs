@@ -30,7 +30,12 @@ public class TutorialTests
 		int[] steps = { 4, 8, 13 };
 		for (int land = 0; land < 4; land++)
 		{
-			foreach (var command in Lands[land]) Assert.Equal("", game.Execute(command));
+			foreach (var command in Lands[land])
+			{
+				// The last step has faded in the arrow to the exit.
+				if (land == 3 && command == "click 3 6") Assert.Equal(1, GameObject.Find("Canvas/MoveArrow").GetComponent<UnityEngine.UI.Image>().color.a);
+				Assert.Equal("", game.Execute(command));
+			}
 			Assert.Contains("scene " + scenes[land], game.Execute("show"));
 			if (land < 3) Assert.Equal(steps[land], TutorialManager.Instance.Step);
 		}

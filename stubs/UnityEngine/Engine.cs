@@ -207,6 +207,8 @@ namespace StandIn
 		internal static UnityEngine.Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
+			// As in Unity, a destroyed behaviour cannot start a coroutine: the error is logged.
+			if (owner.destroyed) { Report(new NullReferenceException("The object of type '" + owner.GetType().Name + "' has been destroyed but you are still trying to access it.")); return null; }
 			var c = new UnityEngine.Coroutine { owner = owner, routine = routine };
 			c.stack.Push(routine);
 			coroutines.Add(c);
