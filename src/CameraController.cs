@@ -58,8 +58,8 @@ public class CameraController : MonoBehaviour {
 
     void Awake()
     {
-        // These are the same angles CameraAnimation writes into CamBirdsEyeRot. They apply
-        // whatever CamMode says.
+        // These are the same angles CameraAnimation writes into CamBirdsEyeRot. The top-down view
+        // turns to CamTopDownRot instead.
         transform.localEulerAngles = new Vector3(-35.0186f, -38.4765f, 58.5f );
         switch (CamMode)
         {
@@ -68,6 +68,7 @@ public class CameraController : MonoBehaviour {
                 break;
             case CameraMode.TopDown:
                 transform.localPosition = StartPosTop;
+                transform.localEulerAngles = CamTopDownRot;
                 break;
         }
     }
@@ -128,6 +129,8 @@ public class CameraController : MonoBehaviour {
                 time += Time.deltaTime;
                 yield return null;
             }
+            current.localPosition = startPosition + targetPosition;
+            current.eulerAngles = startRotation + targetRotation;
             // The mode changes only after the loop, so Follow keeps targeting the old view during
             // the animation.
             CamMode = CameraMode.BirdsEye;
@@ -143,6 +146,8 @@ public class CameraController : MonoBehaviour {
                 time += Time.deltaTime;
                 yield return null;
             }
+            current.localPosition = startPosition + targetPosition;
+            current.eulerAngles = startRotation + targetRotation;
             CamMode = CameraMode.TopDown;
         }
         
@@ -182,9 +187,9 @@ public class CameraController : MonoBehaviour {
         }
         else
         { 
-        // Moves a fixed FollowSpeed / 5000 units per frame, for example 0.01 when FollowSpeed is
-        // 50. The step therefore depends on frame rate.
-        transform.localPosition = Vector3.MoveTowards(transform.localPosition, posToReach, FollowSpeed / 5000);
+        // Moves a fixed speed / 5000 units per frame, for example 0.01 when speed is 50. The step
+        // therefore depends on frame rate.
+        transform.localPosition = Vector3.MoveTowards(transform.localPosition, posToReach, speed / 5000);
         }
     }
 	/// <summary>

@@ -85,7 +85,7 @@ public class CellGridStateTutorialUnitSelected : CellGridState
             case 11:
                 // A click on the enemy only counts once the shoot ability is active. The ammo is
                 // spent here before the attack is started.
-                if (unit.Cell.OffsetCoord.Equals(TutorialManager.Instance.NextCell.OffsetCoord) && CellGrid.Instance.Hero.State.Equals(MyHero.States.RangeAttack))
+                if (CellGrid.Instance.Hero.State.Equals(MyHero.States.RangeAttack) && unit.Cell.OffsetCoord.Equals(TutorialManager.Instance.NextCell.OffsetCoord))
                 {
                     CellGrid.Instance.Hero.range.Amount--;
                     CellGrid.Instance.Hero.CallRangeAttack(unit);

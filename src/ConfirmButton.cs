@@ -13,6 +13,7 @@ public class ConfirmButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     private Color OGColor;
     private Button yourButton;
     private bool clicked;
+    private bool hovered;
     // Start is called before the first frame update
     void Start () {
         // The original color is read once at Start and restored by both the timer and pointer
@@ -26,19 +27,25 @@ public class ConfirmButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     void TaskOnClick(){
         clicked = true;
         theText.color = new Color(0.7f, 0f, 0f, 1f);
+        // A second click restarts the timer instead of running beside the first.
+        StopAllCoroutines();
         StartCoroutine(Wait());
     }
     
     IEnumerator Wait(){
         yield return new WaitForSeconds(0.3f);
-        theText.color = OGColor;
+        // A pointer still over the button keeps the hover red.
+        if (!hovered)
+            theText.color = OGColor;
         clicked = false;
     }
 
     public void OnPointerEnter(PointerEventData eventData){
+        hovered = true;
         theText.color = new Color(0.7f, 0f, 0f, 1f);
     }
     public void OnPointerExit(PointerEventData eventData){
+        hovered = false;
         // While the click timer runs, leaving the button keeps the red so the click feedback is
         // not cut short.
         if (!clicked) {

@@ -279,7 +279,7 @@ public class DataManager : MonoBehaviour
         for (int i = 0; i < sorts.GetLength(0); i++)
         {
             // Unpacks each sorted value: 123407 gives score 1234 and level 123407 - 123400 = 7.
-            sorts[i, 0] = (int)(highscores[i] * 0.01f);
+            sorts[i, 0] = highscores[i] / 100;
             sorts[i, 1] = highscores[i] - (sorts[i, 0] * 100);
         }
 
@@ -518,9 +518,8 @@ public class DataManager : MonoBehaviour
         }
         else
         {
-            // Unlike the other accessors, this branch checks only the scene, so in "_StartMenu" a
-            // Settings or Achievements key gets the Main prefix instead of its bare name.
-            if (SceneManager.GetActiveScene().name.Equals("_StartMenu"))
+            // As in the other accessors, Settings, Achievements and Trackers keep their bare name.
+            if (!data.GetType().Equals(typeof(Settings)) && !data.GetType().Equals(typeof(Achievements)) && !data.GetType().Equals(typeof(AchievementManager.Trackers)) && SceneManager.GetActiveScene().name.Equals("_StartMenu"))
             {
                 PlayerPrefs.DeleteKey(CellGrid.GameModes.Main + data.GetType().ToString() + data);
             }

@@ -47,7 +47,7 @@ public class Fader : MonoBehaviour
 
             while ( timer < fadeTimer ) {
                 // Alpha rises from 0 toward 1; the loop can end below 1, e.g. 0.96 when the last
-                // frame puts timer at 0.24.
+                // frame puts timer at 0.24, so it is set to 1 after the loop.
                 float lerp = timer.Equals( 0.0f ) ? 0.0f : timer / fadeTimer;
 
                 sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, lerp);
@@ -57,5 +57,6 @@ public class Fader : MonoBehaviour
 
                 yield return null;
             }
+            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1);
         }
 }

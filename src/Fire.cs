@@ -3,10 +3,9 @@ using UnityEngine;
 public class Fire : MonoBehaviour
 {
     /// <summary>
-    /// Static, so all Fire instances share one phase, and the value advances once per instance each
-    /// frame.
+    /// Each fire keeps its own phase.
     /// </summary>
-    private static float t = 0.0f;
+    private float t = 0.0f;
     public float minimum = 0.015f;
     public float maximum = 0.016f;
 

@@ -52,5 +52,6 @@ public class ImageFader : MonoBehaviour
 
 			yield return null; 
 		}
+		sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, 1);
 	}
 }

@@ -9,7 +9,7 @@ public class KeyboardManager : MonoBehaviour
 		// mouse-and-keyboard, the arrow setting is on, the grid is not transitioning, and the hero
 		// is in Move state and not already moving. This stops a press from sending a second step
 		// mid-move. The stored setting must parse as a bool.
-		if (!CellGrid.Instance.Hero.Equals(null) && CellGrid.Instance.NotTransitioning() && PlatformCheck.Instance.CurrentPlatform.Equals(PlatformCheck.Platform.MouseKeyboard) && CellGrid.Instance.CurrentPlayerNumber.Equals(0) && CellGrid.Instance.Hero.State.Equals(MyHero.States.Move) && bool.Parse(DataManager.GetString(DataManager.Settings.arrow)) && !CellGrid.Instance.Hero.isMoving)
+		if (CellGrid.Instance.Hero != null && CellGrid.Instance.NotTransitioning() && PlatformCheck.Instance.CurrentPlatform.Equals(PlatformCheck.Platform.MouseKeyboard) && CellGrid.Instance.CurrentPlayerNumber.Equals(0) && CellGrid.Instance.Hero.State.Equals(MyHero.States.Move) && bool.Parse(DataManager.GetString(DataManager.Settings.arrow)) && !CellGrid.Instance.Hero.isMoving)
 		{
 			// Keys are checked up, down, left, right in an else-if chain, so at most one step is
 			// sent per frame. The target cell must exist one unit away, e.g. (3,4) + up = (3,5),

@@ -16,6 +16,8 @@ public class MenuButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 	/// </summary>
 	private bool clicked;
 
+	private bool hovered;
+
 	private void Start()
 	{
 		// Captured once at start. Every later restore returns to this colour.
@@ -35,17 +37,21 @@ public class MenuButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 	private IEnumerator Wait()
 	{
 		yield return new WaitForSeconds(0.3f);
-		theText.color = OGColor;
+		// A pointer still over the button keeps the hover colour.
+		if (!hovered)
+			theText.color = OGColor;
 		clicked = false;
 	}
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
+		hovered = true;
 		theText.color = Color.black;
 	}
 
 	public void OnPointerExit(PointerEventData eventData)
 	{
+		hovered = false;
 		if (!clicked)
 		{
 			theText.color = OGColor;

@@ -20,9 +20,9 @@ public class MoveCamera : MonoBehaviour
 		float speed = 0.01f;
 		float time = 0f;
 		Vector3 destination = new Vector3(-42.66f, -21.19f, -0.325f);
-		// Runs until z passes -0.3. The Slerp factor speed * time grows every frame, e.g. 0.01
-		// after 1 s, so the glide speeds up.
-		while (base.transform.localPosition.z < -0.3f)
+		// Runs until the camera is at its destination. The Slerp factor speed * time grows every
+		// frame, e.g. 0.01 after 1 s, so the glide speeds up.
+		while (base.transform.localPosition != destination)
 		{
 			base.transform.localPosition = Vector3.Slerp(base.transform.localPosition, destination, speed * time);
 			yield return null;

@@ -352,6 +352,7 @@ public class MoveMarker : MonoBehaviour {
 
             yield return null;
         }
+        Marker.transform.position = endPos;
     }
 
 

@@ -244,8 +244,8 @@ public class NaiveAiPlayer : Player
         //Doesn't necessarily need RemoveAll, except i want to have a detailed view of what is in and out
         attackCells.RemoveAll(c => c.IsTaken && !c.Equals(CellGrid.Instance.Hero.Cell));
         attackCells = attackCells.Except(unavailableCells).ToList();
-        // Candidates are sorted nearest first; the loop takes the first one and exits, so in
-        // practice the nearest attack cell is used.
+        // Candidates are sorted nearest first; the loop takes the first one with a path and exits,
+        // so the nearest reachable attack cell is used.
         attackCells = attackCells.OrderBy(h => unit.Cell.GetDistance(h)).ToList();
         List<Cell> targetPath = null;
 
@@ -253,6 +253,8 @@ public class NaiveAiPlayer : Player
         {
             var attackCell = attackCells[i];
             var possibleTargetPath = unit.FindPath(graphEdges, attackCell);
+            if (possibleTargetPath.Count <= 0)
+                continue;
 
             if(targetPath != null)
             {

@@ -6,9 +6,10 @@ public class RandomBoard : MonoBehaviour
     public GameObject[] allChildren;
 
     /// <summary>
-    /// Static, so the choice survives scene reloads and the same board is not picked twice running.
+    /// Static, so the choice survives scene reloads and the same board is not picked twice running;
+    /// -1 until the first choice.
     /// </summary>
-    private static int lastLevel;  
+    private static int lastLevel = -1;
 
     int rdm = 0;
     

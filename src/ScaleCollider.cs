@@ -19,8 +19,8 @@ public class ScaleCollider : MonoBehaviour
             capsuleCollider.height = 2f;
             capsuleCollider.radius = 0.5f;
         }
-        // Runs after the shrink, so on a release frame with disableCol set the radius ends at 3.
-        if (EnableCollider.disableCol == true && Input.GetMouseButtonUp(0))
+        // Releasing the press brings the radius back to 3, unless disableCol keeps it small.
+        if (EnableCollider.disableCol == false && Input.GetMouseButtonUp(0))
         {
             capsuleCollider.height = 2f;
             capsuleCollider.radius = 3f;

@@ -66,10 +66,10 @@ public class ScoreMenu : TransitionEffects
 
     void UpdateText()
     {
-        // Example: 25 kills gives a multiplier of x1.25; TotalScore comes from ScoreManager.
+        // Each kill adds 30, as in ScoreManager.TotalScore: 25 kills add 750.
         ScoreText.text = "No Upgrades: " + ScoreManager.NoUpgrades + "\t\t\t\t(+" + ScoreManager.NoUpgrades * 1000 + ")" +
                         "\nLevel: " + ScoreManager.Level + "\t\t\t\t\t\t(+" + ScoreManager.Level * 1000 + ")" +
-                        "\nKillCount: " + ScoreManager.KillCount + "\t\t\t\t\t(x" + (1f + (0.01f * ScoreManager.KillCount)) + ")" +
+                        "\nKillCount: " + ScoreManager.KillCount + "\t\t\t\t\t(+" + ScoreManager.KillCount * 30 + ")" +
                         "\nTotal: " + ScoreManager.TotalScore;
     }
 }

@@ -5,9 +5,11 @@ public class ScreenShake : MonoBehaviour {
 
     [HideInInspector]
     public static bool shake = false;
+    // A shake asked for while one runs is left out, so the camera goes back where the first began.
+    bool shaking;
     void Update()
     {
-        if (shake)
+        if (shake && !shaking)
             StartCoroutine(Shake());
         shake = false;
     }
@@ -17,6 +19,7 @@ public class ScreenShake : MonoBehaviour {
         float elapsed = 0.0f;
         float duration = 0.5f;
         float magnitude = 0.0075f;
+        shaking = true;
 
         Vector3 originalCamPos = Camera.main.transform.position;
 
@@ -43,5 +46,6 @@ public class ScreenShake : MonoBehaviour {
 
         // Puts the camera back where the shake started.
         Camera.main.transform.position = originalCamPos;
+        shaking = false;
     }
 }

@@ -39,6 +39,7 @@ public class SwipeManager : MonoBehaviour {
 		if (CellGrid.Instance.NotTransitioning()) {
 			if (String.IsNullOrEmpty(DataManager.GetString(DataManager.Settings.swipe))) {
 				Debug.Log("Swipe disabled");
+				return;
 			}
 		// Swipes count only on touch platforms, while the hero is in Move and not already moving.
 		// bool.Parse throws unless the setting reads true or false.

@@ -108,15 +108,15 @@ public class TutorialManager : MonoBehaviour
         float timer = 0.0f;
         while (timer < fadeTimer)
         {
-            // Alpha climbs linearly from 0 to 1 over fadeTimer. With fadeTimer 2 and timer 0.5 the
-            // alpha is 0.25. If fadeTimer is 0 the loop never runs and the text keeps whatever
-            // alpha it had.
+            // Alpha climbs linearly from 0 to 1 over fadeTimer, and is 1 once it ends. With
+            // fadeTimer 2 and timer 0.5 the alpha is 0.25. If fadeTimer is 0 the text shows at once.
             float wait = timer.Equals(0.0f) ? 0.0f : timer / fadeTimer;
             TopImage.color = new Color(TopImage.color.r, TopImage.color.g, TopImage.color.b, 0.5f);
             TopText.color = new Color(TopText.color.r, TopText.color.g, TopText.color.b, wait);
             timer += Time.deltaTime;
             yield return null;
         }
+        TopText.color = new Color(TopText.color.r, TopText.color.g, TopText.color.b, 1);
     }
 
     public IEnumerator SetBottomText(string text, float fadeTimer)
@@ -131,6 +131,7 @@ public class TutorialManager : MonoBehaviour
             timer += Time.deltaTime;
             yield return null;
         }
+        BottomText.color = new Color(BottomText.color.r, BottomText.color.g, BottomText.color.b, 1);
     }
 
     /// <summary>

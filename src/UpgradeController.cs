@@ -137,10 +137,12 @@ public class UpgradeController : TransitionEffects
     {        
         bool advance = false;
         // Draws at most three, fewer when Complete holds fewer buttons. It keeps redrawing until a
-        // button is not already shown, not maxed out, and not a second advanced upgrade. If no
-        // such button is left, the loop never ends.
+        // button is not already shown, not maxed out, and not a second advanced upgrade, and
+        // stops drawing once no such button is left.
         for (int i = 0; i < Mathf.Clamp(Complete.Count, 0, 3); i++)
         {
+            if (!Complete.Exists(b => !Buttons.Contains(b) && !b.GetComponent<Upgrades>().Used.Equals(b.GetComponent<Upgrades>().Max) && !(advance && b.GetComponent<Upgrades>().advancedUpgrade)))
+                break;
             Button next = Complete[Random.Range(0,Complete.Count)];
             Upgrades upgd = next.GetComponent<Upgrades>();
             while (Buttons.Contains(next) || upgd.Used.Equals(upgd.Max) || (advance && upgd.advancedUpgrade))
@@ -150,9 +152,8 @@ public class UpgradeController : TransitionEffects
             }
             if (upgd.advancedUpgrade) advance = true;
             Buttons.Add(next);
-            // The index i counts drawn upgrades, but Buttons already starts with the restocks, so
-            // Buttons[i] here is not the button just added.
-            Buttons[i].GetComponent<Upgrades>().Used = next.GetComponent<Upgrades>().Used;
+            // Buttons starts with the restocks, so the button just added is the last one.
+            Buttons[Buttons.Count - 1].GetComponent<Upgrades>().Used = next.GetComponent<Upgrades>().Used;
         }
     }
 
@@ -160,9 +161,11 @@ public class UpgradeController : TransitionEffects
     {
         Buttons.Add(ForcedUpgrade);
         // The two slots next to the forced upgrade are drawn only from standard, not-maxed
-        // upgrades, with the same risk of an endless redraw if too few qualify.
+        // upgrades, as long as any is left.
         for (int i = 0; i < 2; i++)
         {
+            if (!Complete.Exists(b => !Buttons.Contains(b) && !b.GetComponent<Upgrades>().Used.Equals(b.GetComponent<Upgrades>().Max) && !b.GetComponent<Upgrades>().advancedUpgrade))
+                break;
             Button next = Complete[Random.Range(0,Complete.Count)];
             Upgrades upgd = next.GetComponent<Upgrades>();
             while (Buttons.Contains(next) || upgd.Used.Equals(upgd.Max) || upgd.Equals(ForcedUpgrade) || upgd.advancedUpgrade)
@@ -171,7 +174,7 @@ public class UpgradeController : TransitionEffects
                 upgd = next.GetComponent<Upgrades>(); 
             }
             Buttons.Add(next);
-            Buttons[i].GetComponent<Upgrades>().Used = next.GetComponent<Upgrades>().Used;
+            Buttons[Buttons.Count - 1].GetComponent<Upgrades>().Used = next.GetComponent<Upgrades>().Used;
         }
     }
 

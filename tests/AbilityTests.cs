@@ -179,6 +179,27 @@ public class BarrelAndUpgradeTests
 
 public class AbilityRulesTests
 {
+	// With one standard upgrade left and two advanced ones unlocked, the menu offers that one and
+	// a single advanced one; the refills keep the counts they had.
+	[Fact]
+	public void TheUpgradeMenuOffersWhatIsLeftAndLeavesTheRefillsAsTheyWere()
+	{
+		var game = Play.Campaign();
+		Play.Board((4, 0));
+		var upgrades = Play.Grid.UpgradesParent.GetComponentsInChildren<Upgrades>(true);
+		foreach (var upgrade in upgrades.Where(u => !u.advancedUpgrade && u.Method != Upgrades.Upgrade.Restock)) upgrade.Used = upgrade.Max;
+		var left = upgrades.First(u => u.Method == Upgrades.Upgrade.Capacity);
+		left.Used = 1;
+		foreach (var upgrade in upgrades.Where(u => u.advancedUpgrade).Take(2)) upgrade.Unlocked = true;
+		game.Execute("click 5 0");
+		game.Execute("wait 3");
+		var menu = UpgradeController.Instance;
+		Assert.Equal(5, menu.Buttons.Count);
+		Assert.Contains(left.GetComponent<UnityEngine.UI.Button>(), menu.Buttons);
+		Assert.All(menu.Restocks, r => Assert.Equal(0, r.GetComponent<Upgrades>().Used));
+		Play.NoErrors();
+	}
+
 	static int Farthest(System.Collections.Generic.List<Cell> cells, Cell from)
 	{
 		return cells.Max(c => (int)System.Math.Max(Mathf.Abs(c.OffsetCoord.x - from.OffsetCoord.x), Mathf.Abs(c.OffsetCoord.y - from.OffsetCoord.y)));

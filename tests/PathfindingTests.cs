@@ -17,13 +17,14 @@ public class PathfindingTests
 	}
 
 	[Fact]
-	public void AnUnreachableCellGivesAnEmptyPath()
+	public void AnUnreachableCellOrTheOwnCellGivesAnEmptyPath()
 	{
 		Play.Campaign();
 		Play.Board((0, 0));
 		for (int y = 0; y < 8; y++) Play.At(1, y).IsTaken = true;
 		var hero = Play.Grid.Hero;
 		Assert.Empty(hero.FindPath(hero.GetGraphEdges(Play.Grid.Cells), Play.At(2, 0)));
+		Assert.Empty(hero.FindPath(hero.GetGraphEdges(Play.Grid.Cells), Play.At(0, 0)));
 	}
 
 	[Fact]
