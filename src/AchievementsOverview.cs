@@ -210,7 +210,7 @@ public class AchievementsOverview : TransitionEffects
         // Minus one leaves out the Content percentage text from the count; with 34 texts and 17
         // completed this gives 50%.
         totalAchievements = texts.Count - 1;
-        float percentage = (float)completedAchievements / (float)totalAchievements * 100;
+        float percentage = (float)completedAchievements / totalAchievements * 100;
         // Shown as 0 here because the "#.##" format would print an empty string for zero.
         if (percentage.Equals(0f))
         {

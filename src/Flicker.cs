@@ -19,7 +19,7 @@ public class Flicker : MonoBehaviour
         // t moves 0 to duration and back; e.g. duration 3 at time 4 gives 2.
         float t = Mathf.PingPong (Time.time, duration);
 		// Normalised to 1 to 2, so the range pulses between one and two times its starting value.
-		t = t / duration *1f + 1f;
+		t = t / duration + 1f;
 		lt.range = originalRange * t;
     }
 }

@@ -40,9 +40,9 @@ public class HeroAnimator : UnitAnimator
 		// Runs while elapsed time is at most times/speed; since sin(time*PI*speed) completes a
 		// half wave every 1/speed seconds, times is the number of half-wave bobs, e.g. times 2,
 		// speed 4 gives 0.5 s.
-		while (time <= (float)times / speed)
+		while (time <= times / speed)
 		{
-			transform.position = new Vector3(Mathf.Sin(time * (float)Math.PI * speed) * height.x + start.x, Mathf.Sin(time * (float)Math.PI * speed) * height.y + start.y);
+			transform.position = new Vector3(Mathf.Sin(time * Mathf.PI * speed) * height.x + start.x, Mathf.Sin(time * Mathf.PI * speed) * height.y + start.y);
 			time += Time.deltaTime;
 			yield return null;
 		}

@@ -179,7 +179,7 @@ public class LoadManager : MonoBehaviour {
                     unit.HitPoints = int.Parse(healths[i]);   //Assign the health
                     // The finished value is stored with a '/' separator, and only the part after
                     // it is parsed as a bool. Example: "x/True" gives true.
-                    string finished = (finishes[i].Split('/')[1]).ToString();
+                    string finished = finishes[i].Split('/')[1];
                     unit.Finished = bool.Parse(finished);     //Set the finished boolean
                     unit.Stunned = bool.Parse(stunEnds[i]);
                     unit.StunDuration = int.Parse(stunDurations[i]);    //Set the ability stun duration

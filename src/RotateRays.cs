@@ -4,7 +4,7 @@ public class RotateRays : MonoBehaviour
 {
 	void Start ()
 	{
-        transform.Rotate(0, 0, (float)Random.Range(0, 360));
+        transform.Rotate(0, 0, Random.Range(0, 360));
     }
 	
 	void Update () {

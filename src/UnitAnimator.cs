@@ -123,7 +123,7 @@ public class UnitAnimator : MonoBehaviour {
 	}
 
 	void fireBullet(Vector3 pos) {
-		var b = (GameObject)Instantiate (bullet, pos, Quaternion.identity);
+		var b = Instantiate (bullet, pos, Quaternion.identity);
 
 		var modelSpread = modelRotation.transform.eulerAngles;
 		if(Unit.name == "BlueSoldier")
@@ -410,27 +410,27 @@ public class UnitAnimator : MonoBehaviour {
 		if (Application.loadedLevelName == "Main0" || Application.loadedLevelName == "Quick0"
 		    || Application.loadedLevelName == "Tutorial" || Application.loadedLevelName == "Tutorial1"
 		    || Application.loadedLevelName == "Tutorial2" || Application.loadedLevelName == "Tutorial3") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab0) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab0).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main1" || Application.loadedLevelName == "Quick1") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab1) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab1).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main2" || Application.loadedLevelName == "Quick2") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab2) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab2).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main3" || Application.loadedLevelName == "Quick3") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab3) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab3).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main4" || Application.loadedLevelName == "Quick4") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab4) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab4).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main5" || Application.loadedLevelName == "Quick5") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab5) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab5).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 
@@ -443,27 +443,27 @@ public class UnitAnimator : MonoBehaviour {
 			if (Application.loadedLevelName == "Main0" || Application.loadedLevelName == "Quick0"
 			    || Application.loadedLevelName == "Tutorial" || Application.loadedLevelName == "Tutorial1"
 			    || Application.loadedLevelName == "Tutorial2" || Application.loadedLevelName == "Tutorial3") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab0) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab0).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 			if (Application.loadedLevelName == "Main1" || Application.loadedLevelName == "Quick1") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab1) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab1).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 			if (Application.loadedLevelName == "Main2" || Application.loadedLevelName == "Quick2") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab2) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab2).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 			if (Application.loadedLevelName == "Main3" || Application.loadedLevelName == "Quick3") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab3) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab3).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 			if (Application.loadedLevelName == "Main4" || Application.loadedLevelName == "Quick4") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab4) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab4).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 			if (Application.loadedLevelName == "Main5" || Application.loadedLevelName == "Quick5") {
-				ParticleSystem tmp = (Instantiate(BigJumpPrefab5) as GameObject).GetComponent<ParticleSystem>();
+				ParticleSystem tmp = Instantiate(BigJumpPrefab5).GetComponent<ParticleSystem>();
 				tmp.transform.position = transform.position;
 			}
 
@@ -583,27 +583,27 @@ public class UnitAnimator : MonoBehaviour {
 		if (Application.loadedLevelName == "Main0" || Application.loadedLevelName == "Quick0"
 		    || Application.loadedLevelName == "Tutorial" || Application.loadedLevelName == "Tutorial1"
 		    || Application.loadedLevelName == "Tutorial2" || Application.loadedLevelName == "Tutorial3") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab0) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab0).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main1" || Application.loadedLevelName == "Quick1") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab1) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab1).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main2" || Application.loadedLevelName == "Quick2") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab2) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab2).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main3" || Application.loadedLevelName == "Quick3") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab3) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab3).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main4" || Application.loadedLevelName == "Quick4") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab4) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab4).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 		if (Application.loadedLevelName == "Main5" || Application.loadedLevelName == "Quick5") {
-			ParticleSystem tmp = (Instantiate(SmallJumpPrefab5) as GameObject).GetComponent<ParticleSystem>();
+			ParticleSystem tmp = Instantiate(SmallJumpPrefab5).GetComponent<ParticleSystem>();
 			tmp.transform.position = transform.position;
 		}
 
