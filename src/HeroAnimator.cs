@@ -86,10 +86,10 @@ public class HeroAnimator : UnitAnimator
 
 	private IEnumerator MuzzleFlash()
 	{
-		muzzle.SetActive(value: true);
+		muzzle.SetActive(true);
 		float wait = 10f;
 		yield return new WaitForSeconds(1f / wait);
-		muzzle.SetActive(value: false);
+		muzzle.SetActive(false);
 	}
 
 	private void Update()
@@ -98,7 +98,7 @@ public class HeroAnimator : UnitAnimator
 		{
 			// Turning kinematic back on stops physics so the revived hero no longer tumbles.
 			ModelRigid.isKinematic = true;
-			shadow.SetActive(value: true);
+			shadow.SetActive(true);
 			Revive = false;
 		}
 	}
@@ -116,8 +116,8 @@ public class HeroAnimator : UnitAnimator
 		// Pushes the hero away from the killer; if both cells share OffsetCoord the difference is
 		// zero and the normalized force is zero.
 		Vector3 globalForce = Vector3.Normalize(currentCell.OffsetCoord - killedFrom.OffsetCoord);
-		ModelRigid.AddForceAtPosition(globalForce, base.transform.position + ForceOffset, ForceMode.Impulse);
-		shadow.SetActive(value: false);
+		ModelRigid.AddForceAtPosition(globalForce, transform.position + ForceOffset, ForceMode.Impulse);
+		shadow.SetActive(false);
 		StartCoroutine(AudioManager.PlaySound(GetComponent<MyHero>().Audio, AudioManager.Instance.HeroDeath, 0f));
 		StartCoroutine(DeathAnimation(currentCell, killedFrom));
 	}
@@ -139,8 +139,8 @@ public class HeroAnimator : UnitAnimator
 		}
 		ModelRigid.isKinematic = false;
 		Vector3 globalForce = Vector3.Normalize(currentCell.OffsetCoord - killedFrom.OffsetCoord);
-		ModelRigid.AddForceAtPosition(globalForce, base.transform.position + ForceOffset, ForceMode.Impulse);
-		shadow.SetActive(value: false);
+		ModelRigid.AddForceAtPosition(globalForce, transform.position + ForceOffset, ForceMode.Impulse);
+		shadow.SetActive(false);
 		StartCoroutine(AudioManager.PlaySound(GetComponent<MyHero>().Audio, AudioManager.Instance.HeroDeath, 0f));
 		StartCoroutine(DeathAnimation2(currentCell, killedFrom));
 	}

@@ -24,7 +24,7 @@ public class MoveArrow : MonoBehaviour
 		{
 			// Bobs y between -87.5 and -67.5. PingPong runs 20 units per second over a range of
 			// 20, so one full up-and-down takes 2 s.
-			base.transform.localPosition = new Vector3(transform.localPosition.x, -87.5f + Mathf.PingPong(Time.time * 20f, 20f), transform.localPosition.z);
+			transform.localPosition = new Vector3(transform.localPosition.x, -87.5f + Mathf.PingPong(Time.time * 20f, 20f), transform.localPosition.z);
 		}
 	}
 
@@ -46,7 +46,7 @@ public class MoveArrow : MonoBehaviour
 		while (timer < fadeTimer)
 		{
 			// Alpha = timer / 0.25, e.g. 0.1 s gives 0.4.
-			float val = (!timer.Equals(0f)) ? (timer / fadeTimer) : 0f;
+			float val = timer.Equals(0f) ? 0f : timer / fadeTimer;
 			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, val);
 			timer += Time.deltaTime;
 			yield return null;

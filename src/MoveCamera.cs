@@ -5,7 +5,7 @@ public class MoveCamera : MonoBehaviour
 {
 	private void Start()
 	{
-		base.transform.localPosition = new Vector3(-42.66f, -21.19f, -1.5f);
+		transform.localPosition = new Vector3(-42.66f, -21.19f, -1.5f);
 		StartCoroutine(moveDown());
 	}
 
@@ -22,9 +22,9 @@ public class MoveCamera : MonoBehaviour
 		Vector3 destination = new Vector3(-42.66f, -21.19f, -0.325f);
 		// Runs until the camera is at its destination. The Slerp factor speed * time grows every
 		// frame, e.g. 0.01 after 1 s, so the glide speeds up.
-		while (base.transform.localPosition != destination)
+		while (transform.localPosition != destination)
 		{
-			base.transform.localPosition = Vector3.Slerp(base.transform.localPosition, destination, speed * time);
+			transform.localPosition = Vector3.Slerp(transform.localPosition, destination, speed * time);
 			yield return null;
 			time += Time.deltaTime;
 		}
