@@ -657,13 +657,6 @@ public class ButtonFunctions : MonoBehaviour {
 		int level = PlayerPrefs.GetInt (CellGrid.GameModes.Main.ToString () + DataManager.SaveData.level.GetType ().ToString () + DataManager.SaveData.level.ToString ());
 		// A new campaign has no saved level: its colour trackers start reset, as ReachWithoutKillingColor needs.
 		if (level == 0) AchievementManager.ResetTrackReachWithoutKillingColor ();
-		// A missing saved level counts as level 1.
-		level = level != 0 ? level : 1;
-
-		// level % 1 is always 0 for an int, so tmp is always level − 1.
-		int tmp = (level % 1).Equals (0) ? level - 1 : level - level % 1;
-
-		int sceneToLoad = tmp % 6;
 
 		_darkener.gameObject.SetActive (true);
 
@@ -690,7 +683,6 @@ public class ButtonFunctions : MonoBehaviour {
 		achievementText.text = "<size=40>" + PlayerPrefs.GetInt("AchievementCounter").ToString() + "</size>" + upgradeText + " COLLECTED";
 
 		float time = 0;
-		float totalDistance = 0;
 
 		StartCoroutine (AudioManager.PlaySound (AudioManager.Instance.general, AudioManager.Instance.FadeOut, 0));
 
@@ -739,8 +731,8 @@ public class ButtonFunctions : MonoBehaviour {
 
 		int level = PlayerPrefs.GetInt (CellGrid.GameModes.Quick.ToString () + DataManager.SaveData.level.GetType ().ToString () + DataManager.SaveData.level.ToString ());
 		level = level != 0 ? level : 1;
-		// As in LevelDarkenMain, tmp is level − 1, so sceneToLoad is (level − 1) % 6. Level 1
-		// shows Day2, level 5 shows Night3 and level 6 shows Day1.
+		// level % 1 is always 0 for an int, so tmp is level − 1 and sceneToLoad is (level − 1) % 6.
+		// Level 1 shows Day2, level 5 shows Night3 and level 6 shows Day1.
 		int tmp = (level % 1).Equals (0) ? level - 1 : level - level % 1;
 
 		int sceneToLoad = tmp % 6;
@@ -779,7 +771,6 @@ public class ButtonFunctions : MonoBehaviour {
 		quickText.text = "LAND " + level;
 
 		float time = 0;
-		float totalDistance = 0;
 
 		StartCoroutine (AudioManager.PlaySound (AudioManager.Instance.general, AudioManager.Instance.FadeOut, 0));
 

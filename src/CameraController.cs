@@ -205,9 +205,6 @@ public class CameraController : MonoBehaviour {
 			// target must carry a Unit with a Cell.
 			Target = GameObject.Find(TargetString).transform;
 		}
-		Vector2 actOffset = Target.GetComponent<Unit>().Cell.OffsetCoord;
-        int width = CellGrid.Instance.GridWidth;
-        int height = CellGrid.Instance.GridHeight;
 
         if (CamMode.Equals(CameraMode.TopDown))
         {

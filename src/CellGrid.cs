@@ -403,12 +403,6 @@ public class CellGrid : MonoBehaviour
 			PlayerPrefs.SetInt("AchievementCounter", 0);
 			PlayerPrefs.SetInt("LandCounter", 0);
 		}
-		string world = "";
-		
-		if (GameMode == GameModes.Quick)
-		{
-			world = "Quick";
-		}
 
 		CellGridState = new CellGridStateMenu(this, CellGridState);
 		DataManager.Instance.GameEnded = true;
@@ -439,11 +433,6 @@ public class CellGrid : MonoBehaviour
 		{
 			GameObject.Find("Canvas").transform.Find("Continue").gameObject.SetActive(true);
 		}
-		string world = "";
-		if(GameMode == GameModes.Quick)
-        {
-			world = "Quick";
-        }
 
 		CellGridState = new CellGridStateMenu(this, CellGridState);
 	}

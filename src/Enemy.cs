@@ -25,7 +25,6 @@ public class Enemy : Unit {
         Shield = transform.Find("Base").Find("Model").Find("Shield");
         Base = transform.Find("Base");
         Model = Base.Find("Model");
-        Transform States = transform.Find("Base").Find("Model").Find("States");
 
         // Two hit points means the shield is still on. With any other count the shield object is
         // destroyed at once, and the model shows stunned or normal.

@@ -191,12 +191,6 @@ public class NaiveAiPlayer : Player
     /// </summary>
     private bool CanAttack(Unit unit)
     {
-        Dictionary<Cell, Dictionary<Cell, int>> graphEdges = unit.GetGraphEdges(CellGrid.Instance.Cells, null);
-
-        Cell currentCell = unit.Cell;
-
-        List<Unit> unavailableUnits = new List<Unit>();
-
         List<Cell> unavailableCells = new List<Cell>();
 
         List<Cell> attackCells = unit.FindAttackPath(CellGrid.Instance.Cells);

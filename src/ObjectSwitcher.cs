@@ -20,7 +20,6 @@ public class ObjectSwitcher : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		Renderer component = GetComponent<Renderer>();
 		// These are separate ifs, but the scene names are distinct, so at most one object turns
 		// on. Objects are only ever switched on here, so any already active stay active.
 		if (Application.loadedLevelName == "Main0" || Application.loadedLevelName == "Quick0" || Application.loadedLevelName == "Tutorial" || Application.loadedLevelName == "Tutorial1" || Application.loadedLevelName == "Tutorial2" || Application.loadedLevelName == "Tutorial3")

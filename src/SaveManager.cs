@@ -163,7 +163,6 @@ public class SaveManager : MonoBehaviour
     public static void SaveHero()
     {
 
-        Transform unitsParents = DataManager.Instance.UnitParent;
         MyHero hero = CellGrid.Instance.Hero;
 
         DataManager.SetValue(DataManager.HeroData.position, hero.Cell.transform.position.x + "," + hero.Cell.transform.position.y);
@@ -210,7 +209,6 @@ public class SaveManager : MonoBehaviour
     {
         Saving = true;
         string tempBoard = DataManager.GetString(DataManager.SaveData.world);
-        string tempBoard2 = tempBoard;
 
         if (CellGrid.Instance.Units.Count > 0)
         {
@@ -223,14 +221,14 @@ public class SaveManager : MonoBehaviour
 
             // Rewrites the tile the unit left, setting its taken flag to whether the unit still
             // stands on it.
-            tempBoard2 = tempBoard2.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.Equals(unit.CellPre).ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
+            tempBoard = tempBoard.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.Equals(unit.CellPre).ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
             Item cellItem = CellGrid.Instance.Items.Find(j => j.Cell.OffsetCoord.Equals(unit.Cell.OffsetCoord));
             string position = 0 + "," + 0;
             if (cellItem != null)
                 position = cellItem.prePos.x + "," + cellItem.prePos.y;
 
             // Marks the destination tile as taken.
-            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
+            tempBoard = tempBoard.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
             if (unit.PlayerNumber != 0)
             {
                 string tempOffsetCoord = DataManager.GetString(DataManager.EnemyData.offsetCoord);
@@ -238,9 +236,7 @@ public class SaveManager : MonoBehaviour
 
                 // Enemy positions are whole entries of the '|' lists, so only the entry equal to the
                 // old one is replaced, not the same text inside another entry.
-                bool flag1 = tempOffsetCoord.Split('|').Contains(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y);
-
-                if (flag1)
+                if (tempOffsetCoord.Split('|').Contains(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y))
                 {
                     tempOffsetCoord = string.Join("|", tempOffsetCoord.Split('|').Select(c => c.Equals(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y) ? unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y : c));
                     DataManager.SetValue(DataManager.EnemyData.offsetCoord, tempOffsetCoord);
@@ -248,9 +244,7 @@ public class SaveManager : MonoBehaviour
                     Debug.Log(unit.name + " OffsetCoords: " + tempOffsetCoord);
                 }
 
-                bool flag2 = tempPosition.Split('|').Contains(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y);
-
-                if (flag2)
+                if (tempPosition.Split('|').Contains(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y))
                 {
                     tempPosition = string.Join("|", tempPosition.Split('|').Select(p => p.Equals(unit.CellPre.transform.position.x + "," + unit.CellPre.transform.position.y) ? unit.Cell.transform.position.x + "," + unit.Cell.transform.position.y : p));
                     DataManager.SetValue(DataManager.EnemyData.position, tempPosition);
@@ -274,7 +268,7 @@ public class SaveManager : MonoBehaviour
             {
                 Item temp = CellGrid.Instance.Items[i];
 
-                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
+                tempBoard = tempBoard.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
 
                 // Items whose cell now holds "None" have been picked up and their objects are
                 // destroyed.
@@ -287,9 +281,9 @@ public class SaveManager : MonoBehaviour
         
         // An empty string is never written back, so a missing world save is not replaced by an
         // empty one.
-        if (!string.IsNullOrEmpty(tempBoard2))
+        if (!string.IsNullOrEmpty(tempBoard))
         {
-            DataManager.SetValue(DataManager.SaveData.world, tempBoard2);
+            DataManager.SetValue(DataManager.SaveData.world, tempBoard);
         }
 
         Saving = false;
@@ -302,7 +296,6 @@ public class SaveManager : MonoBehaviour
     {
         Saving = true;
         string tempBoard = DataManager.GetString(DataManager.SaveData.world);
-        string tempBoard2 = tempBoard;
 
         if (CellGrid.Instance.Units.Count > 0)
         {
@@ -319,8 +312,8 @@ public class SaveManager : MonoBehaviour
             if (cellItem != null)
                 position = cellItem.prePos.x + "," + cellItem.prePos.y;
 
-            tempBoard2 = tempBoard2.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "False" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
-            tempBoard2 = tempBoard2.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
+            tempBoard = tempBoard.Replace(unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()), unit.CellPre.OffsetCoord.x + "," + unit.CellPre.OffsetCoord.y + "," + unit.CellPre.Decoration + "," + unit.CellPre.Item + "," + prePosition + "," + unit.CellPre.Obstacle + "," + "False" + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.CellPre.IsUpgrade.ToString()));
+            tempBoard = tempBoard.Replace(unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()), unit.Cell.OffsetCoord.x + "," + unit.Cell.OffsetCoord.y + "," + unit.Cell.Decoration + "," + unit.Cell.Item + "," + position + "," + unit.Cell.Obstacle + "," + "True" + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(unit.Cell.IsUpgrade.ToString()));
 
             unit.CellPre.IsTaken = false;
             unit.Cell.IsTaken = true;
@@ -332,7 +325,7 @@ public class SaveManager : MonoBehaviour
             {
                 Item temp = CellGrid.Instance.Items[i];
 
-                tempBoard2 = tempBoard2.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
+                tempBoard = tempBoard.Replace(temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.prePos.x + "," + temp.prePos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()), temp.Cell.OffsetCoord.x + "," + temp.Cell.OffsetCoord.y + "," + temp.Cell.Decoration + "," + temp.Cell.Item + "," + temp.postPos.x + "," + temp.postPos.y + "," + temp.Cell.Obstacle + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsTaken.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsExit.ToString()) + "," + DataManager.ToUpperFirstLetter(temp.Cell.IsUpgrade.ToString()));
 
                 if (temp.Cell.Item.Equals("None"))
                 {
@@ -343,9 +336,9 @@ public class SaveManager : MonoBehaviour
 
 
 
-        if (!string.IsNullOrEmpty(tempBoard2))
+        if (!string.IsNullOrEmpty(tempBoard))
         {
-            DataManager.SetValue(DataManager.SaveData.world, tempBoard2);
+            DataManager.SetValue(DataManager.SaveData.world, tempBoard);
         }
 
         Saving = false;

@@ -513,9 +513,6 @@ public class UnitAnimator : MonoBehaviour {
 		if (GetComponent<Unit> ().isAttacking) {
 			Played = true;
 			
-			// This count is not used afterwards.
-			int damage = GetComponent<Unit>().Targets.Count;
-						
 			GetComponent<Unit> ().CallDealDamage (CellGrid.Instance.Hero);
 			GetComponent<Unit> ().isAttacking = false;
 			played = true;
