@@ -701,8 +701,8 @@ public class CellGrid : MonoBehaviour
 		if (!focus) //not in focus
 		{
 			Instance.ClosingGame = true;
-			bool check = false;
-			bool check2 = true;
+			bool fastForwarded = false;
+			bool enemiesFinished = true;
 			var units = Units.FindAll(u => u.PlayerNumber.Equals(1));
 			for (int i = 0; i < units.Count; i++)
 			{
@@ -710,18 +710,18 @@ public class CellGrid : MonoBehaviour
 				// matches where units end up.
 				if (units[i].Animator.FastForwardAnimations())
 				{
-					check = true;
+					fastForwarded = true;
 				}
 				if (!units[i].Finished)
 				{
-					check2 = false;
+					enemiesFinished = false;
 				}
 			}
 			// When the active side has finished and animations were cut short, the turn is passed
 			// on so a resumed game does not replay it.
-			if (CurrentPlayerNumber.Equals(0) && Instance.Hero.Finished || check2 && CurrentPlayerNumber.Equals(1))
+			if (CurrentPlayerNumber.Equals(0) && Instance.Hero.Finished || enemiesFinished && CurrentPlayerNumber.Equals(1))
 			{
-				if (check)
+				if (fastForwarded)
 				{
 					CurrentPlayerNumber = (CurrentPlayerNumber + 1) % NumberOfPlayers;
 				}

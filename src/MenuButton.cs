@@ -22,8 +22,8 @@ public class MenuButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 	{
 		// Captured once at start. Every later restore returns to this colour.
 		OGColor = theText.GetComponent<Text>().color;
-		Button component = GetComponent<Button>();
-		component.onClick.AddListener(TaskOnClick);
+		Button btn = GetComponent<Button>();
+		btn.onClick.AddListener(TaskOnClick);
 		clicked = false;
 	}
 

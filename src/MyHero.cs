@@ -1239,9 +1239,9 @@ public class MyHero : Unit
 
         // Cells outside range are unmarked both before and after marking, so no earlier obstacle
         // marks are left behind.
-        var antiVar = CellGrid.Instance.Cells.Except(forRange); // all out of range left for unmarking
+        var outOfRange = CellGrid.Instance.Cells.Except(forRange); // all out of range left for unmarking
 
-        foreach (var cell in antiVar)
+        foreach (var cell in outOfRange)
         {
             cell.UnMark();
         }

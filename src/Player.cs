@@ -11,7 +11,7 @@ public abstract class Player : MonoBehaviour
 	{
 		// Every unit of the current player gets OnTurnStart; the list is copied first so handlers
 		// can change the grid's unit list safely.
-		var cellGridState = new List<Unit>(CellGrid.Instance.Units.FindAll(u => u.PlayerNumber.Equals(CellGrid.Instance.CurrentPlayerNumber)));
-		cellGridState.ForEach(u => u.OnTurnStart());
+		var units = new List<Unit>(CellGrid.Instance.Units.FindAll(u => u.PlayerNumber.Equals(CellGrid.Instance.CurrentPlayerNumber)));
+		units.ForEach(u => u.OnTurnStart());
 	}
 }

@@ -28,18 +28,18 @@ public class SceneChecker : Singleton<SceneChecker>
     public void LoadMain()
     {
         // A saved level of 0 is treated as level 1, so a fresh save loads the first variant.
-        int get_level = DataManager.GetInt(DataManager.SaveData.level) != 0 ? DataManager.GetInt(DataManager.SaveData.level) : 1;
+        int level = DataManager.GetInt(DataManager.SaveData.level) != 0 ? DataManager.GetInt(DataManager.SaveData.level) : 1;
 
-        if (get_level > CycleInterval)
+        if (level > CycleInterval)
         {
             // Zero-based block index of the level: levels 1..CycleInterval give 0, the next
             // CycleInterval give 1. With CycleInterval 5, level 10 gives 1 and level 11 gives 2.
-            int dev = get_level % CycleInterval == 0 ? ((get_level / CycleInterval) - 1) : (get_level - (get_level % CycleInterval)) / CycleInterval;
+            int block = level % CycleInterval == 0 ? ((level / CycleInterval) - 1) : (level - (level % CycleInterval)) / CycleInterval;
             // Wraps the block index over the variant list, so with 3 variants block 4 loads the
             // second scene again. An empty list divides by zero here.
-            int dev2 = dev % (M_Variants.Count);
+            int variant = block % (M_Variants.Count);
 
-            SceneManager.LoadScene(M_Variants[dev2]);
+            SceneManager.LoadScene(M_Variants[variant]);
         }
         else
             SceneManager.LoadScene(M_Variants[0]);
@@ -49,16 +49,16 @@ public class SceneChecker : Singleton<SceneChecker>
     {
         // Quick mode keeps its own level under a key built from the mode name plus the type and
         // name of the save enum value, apart from the main level.
-        int get_level = PlayerPrefs.GetInt(CellGrid.GameModes.Quick.ToString() + DataManager.SaveData.level.GetType().ToString() + DataManager.SaveData.level.ToString());
-        get_level = get_level != 0 ? get_level : 1;
+        int level = PlayerPrefs.GetInt(CellGrid.GameModes.Quick.ToString() + DataManager.SaveData.level.GetType().ToString() + DataManager.SaveData.level.ToString());
+        level = level != 0 ? level : 1;
 
-        if (get_level > CycleInterval)
+        if (level > CycleInterval)
         {
             // Same block arithmetic as LoadMain, applied to the Quick scene list.
-            int dev = get_level % CycleInterval == 0 ? ((get_level / CycleInterval) - 1) : (get_level - (get_level % CycleInterval)) / CycleInterval;
-            int dev2 = dev % (Q_Variants.Count);
+            int block = level % CycleInterval == 0 ? ((level / CycleInterval) - 1) : (level - (level % CycleInterval)) / CycleInterval;
+            int variant = block % (Q_Variants.Count);
 
-            SceneManager.LoadScene(Q_Variants[dev2]);
+            SceneManager.LoadScene(Q_Variants[variant]);
         }
         else
             SceneManager.LoadScene(Q_Variants[0]);
