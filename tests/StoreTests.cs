@@ -14,13 +14,20 @@ public class StoreTests
 		return game;
 	}
 
-	[Fact]
-	public void AnUnpaidPurchaseGrantsNothingAndLeavesTheOverlayOpen()
+	// The free restocks are claimed, so an empty ability opens the overlay with the paid offers.
+	static Host.Game OffersOverlay()
 	{
 		var game = EmptyAbility();
 		PlayerPrefs.SetInt("FreeRestocks", 1);
 		game.Execute("press Canvas/JumpButton");
 		game.Execute("wait 1");
+		return game;
+	}
+
+	[Fact]
+	public void AnUnpaidPurchaseGrantsNothingAndLeavesTheOverlayOpen()
+	{
+		var game = OffersOverlay();
 		Assert.Contains("panel ItemOverlay \"FULL GAME\" \"<size=25>USD</size> 0.99\"", game.Execute("show"));
 		game.Execute("press Canvas/ItemOverlay/restock10");
 		game.Execute("wait 1");
@@ -32,10 +39,7 @@ public class StoreTests
 	[Fact]
 	public void APaidPurchaseGrantsItsGoodsAndClosesTheOverlay()
 	{
-		var game = EmptyAbility();
-		PlayerPrefs.SetInt("FreeRestocks", 1);
-		game.Execute("press Canvas/JumpButton");
-		game.Execute("wait 1");
+		var game = OffersOverlay();
 		Store.AnswersPaid = true;
 		game.Execute("press Canvas/ItemOverlay/restock10");
 		game.Execute("wait 1");
@@ -49,10 +53,7 @@ public class StoreTests
 	[Fact]
 	public void BuyingTheFullGameInPlayHidesTheOffersForAnUnboughtGame()
 	{
-		var game = EmptyAbility();
-		PlayerPrefs.SetInt("FreeRestocks", 1);
-		game.Execute("press Canvas/JumpButton");
-		game.Execute("wait 1");
+		var game = OffersOverlay();
 		Store.AnswersPaid = true;
 		game.Execute("press Canvas/ItemOverlay/FullGame");
 		game.Execute("wait 1");
